@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class QuitToTitleButton : MonoBehaviour
+{
+    public void Quit()
+    {
+        // The go sound plays at pitch 0.6 as the title scene loads.
+        AudioSource ass = FTools.PlaySound("go1", 0.4f);
+        ass.pitch = 0.6f;
+        LoadingScreen.LoadScene("Title");
+    }
+}
