@@ -27,7 +27,7 @@ public class CharSelect : MonoBehaviour{
 
 	void Update () {
 
-		PlayerSelectBox[] psb = PlayerSelectBox.allPlayers;
+		PlayerSelectBox[] psb = PlayerSelectBox.allPlayers.ToArray();
 		int conn = 0;
         int sel = 0;
 

@@ -179,9 +179,9 @@ public class Fighter : MonoBehaviour, CanHit
         return currentAbility != null;
     }
 
-    public bool SetAbilityRtn(IEnumerator ability, bool overrideMovement = false, bool cancelable = false, bool canWhileLockedout = false)
+    public bool SetAbilityRtn(IEnumerator ability, bool overrideMovement = false, bool cancelable = false, bool canWhileLockedOut = false)
     {
-        if (Helpless() || lockoutTimer > 0f && !canWhileLockedout || shielding)
+        if (Helpless() || lockoutTimer > 0f && !canWhileLockedOut || shielding)
         {
             return false;
         }
@@ -192,7 +192,7 @@ public class Fighter : MonoBehaviour, CanHit
         currentAbility = ability;
         ability_overrideMovement = overrideMovement;
         ability_cancelable = cancelable;
-        ability_canWhileLockedOut = canWhileLockedout;
+        ability_canWhileLockedOut = canWhileLockedOut;
         return true;
     }
     public bool TryCancel(bool becauseLockout = false)

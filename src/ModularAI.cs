@@ -1,0 +1,256 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The mind of a CPU fighter. Each update it rebuilds output, the buttons and axes its Joystick_CPU
+/// plays. The target is the nearest other living fighter. Hanging on a ledge it jumps up; off the
+/// stage (no ground below) it recovers first: midair jump, then up-special (Y) once, drifting
+/// toward the nearest stage node. Otherwise the first understanding, in the order added, that wants
+/// anything decides; with none the fighter walks to the target, jumps to a higher one and drops to
+/// a lower one, without walking off the stage.
+/// </summary>
+public class ModularAI
+{
+    public Fighter parent;
+    public List<AI_ControlsDesire> output = new List<AI_ControlsDesire>();
+    List<AI_AbilityUnderstanding> understandings = new List<AI_AbilityUnderstanding>();
+    bool usedUpSpecial;
+
+    public void Add(AI_AbilityUnderstanding understanding)
+    {
+        understandings.Add(understanding);
+    }
+
+    public void DoUpdate()
+    {
+        Fighter target = NearestTarget();
+        if (parent.Grounded() || parent.currentState == Fighter.State.LedgeGrab || parent.currentState == Fighter.State.Respawn)
+        {
+            usedUpSpecial = false;
+        }
+
+        if (parent.currentState == Fighter.State.LedgeGrab)
+        {
+            output = Drift(Home(target));
+            Press(output, "A");
+            return;
+        }
+
+        bool offStage = !parent.Grounded() && !parent.CheckGround(false, 0f);
+        if (offStage)
+        {
+            List<AI_ControlsDesire> recovery = Recovery(Home(target));
+            if (recovery != null)
+            {
+                output = recovery;
+                return;
+            }
+        }
+
+        if (target != null)
+        {
+            for (int i = 0; i < understandings.Count; i++)
+            {
+                List<AI_ControlsDesire> desires = understandings[i].Output(parent, target);
+                if (desires.Count > 0)
+                {
+                    output = desires;
+                    return;
+                }
+            }
+        }
+
+        if (offStage)
+        {
+            output = Drift(Home(target));
+        }
+        else
+        {
+            output = Approach(target);
+        }
+    }
+
+    Fighter NearestTarget()
+    {
+        Fighter nearest = null;
+        if (Fighter.ALL_FIGHTERS == null)
+        {
+            return null;
+        }
+        float best = 0f;
+        for (int i = 0; i < Fighter.ALL_FIGHTERS.Count; i++)
+        {
+            Fighter f = Fighter.ALL_FIGHTERS[i];
+            if (f == null || f == parent || f.Dead())
+            {
+                continue;
+            }
+            float d = (f.transform.position - parent.transform.position).sqrMagnitude;
+            if (nearest == null || d < best)
+            {
+                nearest = f;
+                best = d;
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>
+    /// Where to recover to: just above the nearest stage node, else the target, else straight up.
+    /// </summary>
+    Vector2 Home(Fighter target)
+    {
+        StageNode node = StageNodeMap.ClosestNode(parent.transform.position);
+        if (node != null)
+        {
+            return node.Position() + Vector2.up;
+        }
+        if (target != null)
+        {
+            return target.transform.position;
+        }
+        return parent.transform.position + Vector3.up;
+    }
+
+    /// <summary>
+    /// The recovery move to make off the stage, or null when there is none left to make (the
+    /// midair jump and the up-special are spent, or another move runs), so the understandings can
+    /// act.
+    /// </summary>
+    List<AI_ControlsDesire> Recovery(Vector2 home)
+    {
+        if (parent.Helpless() || parent.lockoutTimer > 0f)
+        {
+            return Drift(home);
+        }
+        Vector2 to = home - (Vector2)parent.transform.position;
+        bool rising = parent.Rig().velocity.y > 0f;
+        List<AI_ControlsDesire> desires;
+        if (parent.UsingAbility())
+        {
+            if (!parent.GetCurrentAbilityButton().Equals("Y"))
+            {
+                return null;
+            }
+            // The up-special is steered home and held while home is still far, so a chained or
+            // charged one goes on.
+            usedUpSpecial = true;
+            desires = new List<AI_ControlsDesire>();
+            if (to.magnitude > 10f)
+            {
+                Hold(desires, "Y");
+            }
+            desires.Add(new AI_ControlsDesire("L_X", to.normalized.x));
+            desires.Add(new AI_ControlsDesire("L_Y", to.normalized.y));
+            return desires;
+        }
+        if (!parent.HasAnotherJump() && usedUpSpecial)
+        {
+            return null;
+        }
+        desires = Drift(home);
+        if (rising)
+        {
+            // A held jump keeps rising, then floats.
+            Hold(desires, "A");
+        }
+        else if (to.y < -2f)
+        {
+            // Well above home: falling toward it first keeps the jump and up-special for later.
+        }
+        else if (parent.HasAnotherJump())
+        {
+            Press(desires, "A");
+        }
+        else
+        {
+            desires = new List<AI_ControlsDesire>();
+            Press(desires, "Y");
+            desires.Add(new AI_ControlsDesire("L_X", to.normalized.x));
+            desires.Add(new AI_ControlsDesire("L_Y", to.normalized.y));
+        }
+        return desires;
+    }
+
+    List<AI_ControlsDesire> Drift(Vector2 home)
+    {
+        List<AI_ControlsDesire> desires = new List<AI_ControlsDesire>();
+        float dx = home.x - parent.transform.position.x;
+        if (Mathf.Abs(dx) > 0.3f)
+        {
+            desires.Add(new AI_ControlsDesire("L_X", Mathf.Sign(dx)));
+        }
+        return desires;
+    }
+
+    /// <summary>
+    /// Plain movement: walk toward the target but stop at an edge with no ground beyond, get up when
+    /// knocked down, jump to a target well above (holding the jump while it is still above, midair jump when falling short),
+    /// hold down to drop through a platform to a target below.
+    /// </summary>
+    List<AI_ControlsDesire> Approach(Fighter target)
+    {
+        List<AI_ControlsDesire> desires = new List<AI_ControlsDesire>();
+        if (target == null)
+        {
+            return desires;
+        }
+        Vector2 to = target.transform.position - parent.transform.position;
+        float x = 0f;
+        if (Mathf.Abs(to.x) > 0.5f)
+        {
+            x = Mathf.Sign(to.x);
+            if (parent.Grounded() && !parent.CheckGround(x < 0f, 1.5f))
+            {
+                x = 0f;
+            }
+        }
+        desires.Add(new AI_ControlsDesire("L_X", x));
+
+        if (parent.currentState == Fighter.State.Down)
+        {
+            // Knocked down: only a jump gets up.
+            Press(desires, "A");
+        }
+        else if (to.y > 1.5f && Mathf.Abs(to.x) < 6f)
+        {
+            if (parent.Grounded())
+            {
+                Press(desires, "A");
+            }
+            else if (parent.Rig().velocity.y > 0f)
+            {
+                Hold(desires, "A");
+            }
+            else if (parent.HasAnotherJump())
+            {
+                Press(desires, "A");
+            }
+        }
+        else if (to.y < -1.5f && Mathf.Abs(to.x) < 3f && parent.Grounded())
+        {
+            desires.Add(new AI_ControlsDesire("L_Y", -1f));
+        }
+        return desires;
+    }
+
+    /// <summary>
+    /// A press counts only after a frame with the button up, so a button held from before is let go
+    /// first; in the frame a press registers (its move happens after this update) it stays down.
+    /// </summary>
+    void Press(List<AI_ControlsDesire> desires, string button)
+    {
+        if (Controls.ButtonDown(button, parent.player) || !Controls.ButtonAtAll(button, parent.player))
+        {
+            desires.Add(new AI_ControlsDesire(button));
+        }
+    }
+
+    void Hold(List<AI_ControlsDesire> desires, string button)
+    {
+        if (Controls.ButtonAtAll(button, parent.player))
+        {
+            desires.Add(new AI_ControlsDesire(button));
+        }
+    }
+}

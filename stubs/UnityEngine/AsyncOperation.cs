@@ -1,0 +1,21 @@
+// Stand-in for Unity's AsyncOperation (UnityEngine): done once the scene load it stands for has happened.
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        /// <summary>
+        /// While false, the load waits.
+        /// </summary>
+        public bool allowSceneActivation = true;
+
+        public bool isDone { get; internal set; }
+
+        /// <summary>
+        /// 0.9 while waiting, 1 once done.
+        /// </summary>
+        public float progress
+        {
+            get { return isDone ? 1f : 0.9f; }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's UI Mask (UnityEngine.UI).
+namespace UnityEngine.UI
+{
+    public class Mask : MonoBehaviour
+    {
+        public bool showMaskGraphic = true;
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for Unity's Mesh asset (UnityEngine).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Color[] colors = new Color[0];
+
+        public Mesh()
+        {
+        }
+
+        // A copy that owns its own vertex data, as MeshFilter.mesh hands out.
+        internal Mesh(Mesh source)
+        {
+            name = source.name + " Instance";
+            vertices = (Vector3[])source.vertices.Clone();
+            triangles = (int[])source.triangles.Clone();
+            colors = (Color[])source.colors.Clone();
+        }
+
+        public void GetVertices(List<Vector3> vertices)
+        {
+            vertices.Clear();
+            vertices.AddRange(this.vertices);
+        }
+    }
+}

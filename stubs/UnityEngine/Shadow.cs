@@ -1,0 +1,9 @@
+// Stand-in for Unity's UI Shadow effect (UnityEngine.UI).
+namespace UnityEngine.UI
+{
+    public class Shadow : MonoBehaviour
+    {
+        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance = new Vector2(1f, -1f);
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for Unity's TextAsset (UnityEngine).
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public string text = string.Empty;
+
+        public TextAsset()
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            this.text = text;
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+}
