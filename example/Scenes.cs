@@ -158,7 +158,7 @@ public static class Scenes
         box.pText1 = Label("P", g.transform, -150f, 120f);
         box.pText2 = Label("P Shadow", g.transform, -150f, 120f);
 
-        GameObject hand = Obj("Hand", Obj("HandHolder", g.transform).transform);
+        GameObject hand = Obj("Hand", box.connectedObject.transform);
         Add<CircleCollider2D>(hand).radius = 40f;
         Hand h = Add<Hand>(hand);
         h.finger = Obj("Finger", hand.transform, 0f, 40f);
@@ -178,7 +178,7 @@ public static class Scenes
         jsw.col = Box(js, 300f, 300f, true);
         GameObject icon = Obj("Icon", js.transform);
         jsw.base_joystick_button = Add<Image>(icon);
-        Box(icon, 60f, 60f, true);
+        Box(icon, 30f, 30f, true);
         Add<HopAround>(icon);
         jsw.possible_joysticks = new List<string> { "keyboard_left", "keyboard_right", "xbox", "ps4", "gcn", "n64", "switchpro" };
         jsw.joystick_sprites = new List<Sprite>();

@@ -34,7 +34,8 @@ public class AI_AU_DirectedAttack : AI_AbilityUnderstanding
         Vector2 to = ToBody(me, target);
         bool wanted = to.magnitude <= range && Vector2.Angle(direction, to) <= angle;
 
-        if (wanted && !Active() && CanStart(me) && stick.x != 0f && me.Sprite() != null && me.Sprite().flipX != (stick.x > 0f))
+        bool facingAway = stick.x != 0f && me.Sprite() != null && me.Sprite().flipX != (stick.x > 0f);
+        if (wanted && facingAway && !Active() && CanStart(me, target))
         {
             if (turnTime < 0f)
             {
@@ -51,7 +52,7 @@ public class AI_AU_DirectedAttack : AI_AbilityUnderstanding
         {
             turnTime = -1f;
         }
-        return Press(me, wanted, hold, stick);
+        return Press(me, target, wanted, hold, stick);
     }
 
     /// <summary>
@@ -65,7 +66,8 @@ public class AI_AU_DirectedAttack : AI_AbilityUnderstanding
         if (col != null)
         {
             Bounds b = col.bounds;
-            Vector2 closest = new Vector2(Mathf.Clamp(from.x, b.min.x, b.max.x), Mathf.Clamp(from.y, b.min.y, b.max.y));
+            Vector2 closest = new Vector2(Mathf.Clamp(from.x, b.min.x, b.max.x),
+                Mathf.Clamp(from.y, b.min.y, b.max.y));
             if ((closest - from).sqrMagnitude > 0.0001f)
             {
                 to = closest - from;

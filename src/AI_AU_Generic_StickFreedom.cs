@@ -22,6 +22,6 @@ public class AI_AU_Generic_StickFreedom : AI_AbilityUnderstanding
     protected override List<AI_ControlsDesire> _Output(Fighter me, Fighter target)
     {
         Vector2 to = target.transform.position - me.transform.position;
-        return Press(me, to.magnitude <= range, hold, to.normalized);
+        return Press(me, target, to.magnitude <= range, hold, to.normalized);
     }
 }

@@ -41,15 +41,20 @@ public abstract class AI_AbilityUnderstanding
 
     /// <summary>
     /// A move can be started when no other move runs and the fighter is free to act, standing or
-    /// above ground (off the stage the AI recovers instead).
+    /// above ground (off the stage the AI recovers instead), against a target above ground (a move
+    /// that carries the fighter would follow it off the stage).
     /// </summary>
-    protected bool CanStart(Fighter me)
+    protected bool CanStart(Fighter me, Fighter target)
     {
         if (me.UsingAbility() || me.Helpless() || me.lockoutTimer > 0f || me.shielding)
         {
             return false;
         }
         if (me.currentState == Fighter.State.LedgeGrab || me.currentState == Fighter.State.Down)
+        {
+            return false;
+        }
+        if (!target.Grounded() && !target.CheckGround(false, 0f))
         {
             return false;
         }
@@ -62,7 +67,7 @@ public abstract class AI_AbilityUnderstanding
     /// the button is only tapped. Otherwise, when wanted and the fighter can start a move, the
     /// button is pressed, after a frame with it up if it was still down.
     /// </summary>
-    protected List<AI_ControlsDesire> Press(Fighter me, bool wanted, bool hold, Vector2 stick)
+    protected List<AI_ControlsDesire> Press(Fighter me, Fighter target, bool wanted, bool hold, Vector2 stick)
     {
         List<AI_ControlsDesire> desires = new List<AI_ControlsDesire>();
         if (active)
@@ -83,7 +88,7 @@ public abstract class AI_AbilityUnderstanding
             }
             active = false;
         }
-        if (!wanted || !CanStart(me))
+        if (!wanted || !CanStart(me, target))
         {
             return desires;
         }

@@ -15,7 +15,8 @@ public class Hand : MonoBehaviour
 
     public GameObject finger;
 
-    public int playerNum = 1;
+    // 0 until its PlayerSelectBox names the player, so an unclaimed hand reads no input.
+    public int playerNum = 0;
     public bool cpu_click = false;
     public bool no_rotate = false;
     public bool help = false;

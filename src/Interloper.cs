@@ -44,12 +44,11 @@ public class Interloper : MoveSet
         {
             if(Vector2.Distance(fighter.Ass(), InterloperDoor.inst.transform.position) < 1f)
             {
-                if(Controls.LStick(player).y >= 0.8f)
+                // Only one Enter is queued: none while entering or hidden.
+                if(Controls.LStick(player).y >= 0.8f && entering == null && !in_other_realm)
                 {
                     InterloperDoor.inst.Anim().SetAnimation("open");
                     entering = InterloperDoor.inst;
-                    // Holding up near the door calls Invoke every frame, so several Enter calls
-                    // can be queued during the half second.
                     Invoke("Enter", 0.5f);
                 }
             }

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Players 1 to 4 in join order; player p reads the joystick at index p - 1. The first call in a
-/// frame updates every joystick and lets an unconnected device that presses A or Start join.
+/// frame updates every joystick, and an unconnected device that presses A or Start joins as the
+/// next player.
 /// </summary>
 public static class JoystickManager
 {
@@ -16,32 +17,42 @@ public static class JoystickManager
 
     static List<Joystick> joysticks = new List<Joystick>();
     static int lastFrame = -1;
+    // Devices that joined in this frame; one press joins once, even if Reset follows in the frame.
+    static List<int> joinedThisFrame = new List<int>();
 
     /// <summary>
-    /// Runs once a frame, on the first call. The frame is marked first, so a joystick that asks the
-    /// manager during its own update (Joystick_CPU, Joystick_Remote) does not start it again.
+    /// Every call comes here. The first call in a frame updates every joystick; the frame is marked
+    /// first, so a joystick that asks the manager during its own update (Joystick_CPU,
+    /// Joystick_Remote) does not start it again. Joining is checked on every call, each device at
+    /// most once a frame: input does not change within a Unity frame, so this joins as a
+    /// once-a-frame check would, and a host that reads the manager between frames (which counts as
+    /// the next frame) and then presses cannot hide that press from it.
     /// </summary>
     static void FrameUpdate()
     {
-        if (Time.frameCount == lastFrame)
+        if (Time.frameCount != lastFrame)
+        {
+            lastFrame = Time.frameCount;
+            joinedThisFrame.Clear();
+            for (int i = 0; i < joysticks.Count; i++)
+            {
+                joysticks[i].Update();
+            }
+        }
+        if (joysticks.Count >= MAX_PLAYERS)
         {
             return;
         }
-        lastFrame = Time.frameCount;
         JoinPressed(new Joystick_Keyboard(KEYBOARD_LEFT_ID, 1));
         JoinPressed(new Joystick_Keyboard(KEYBOARD_RIGHT_ID, 2));
         string[] names = Input.GetJoystickNames();
         for (int i = 0; i < names.Length; i++)
         {
             // Unity leaves an empty name where a gamepad was unplugged.
-            if (names[i] != string.Empty)
+            if (names[i] != string.Empty && !DeviceConnected(i + 1) && !joinedThisFrame.Contains(i + 1))
             {
                 JoinPressed(GuessJoystick(names[i], i + 1));
             }
-        }
-        for (int i = 0; i < joysticks.Count; i++)
-        {
-            joysticks[i].Update();
         }
     }
 
@@ -51,13 +62,14 @@ public static class JoystickManager
     /// </summary>
     static void JoinPressed(Joystick probe)
     {
-        if (probe == null || joysticks.Count >= MAX_PLAYERS || DeviceConnected(probe.id))
+        if (probe == null || joysticks.Count >= MAX_PLAYERS || DeviceConnected(probe.id) || joinedThisFrame.Contains(probe.id))
         {
             return;
         }
         if (probe.ButtonDown("A") || probe.ButtonDown("Start"))
         {
             joysticks.Add(probe);
+            joinedThisFrame.Add(probe.id);
         }
     }
 

@@ -24,12 +24,13 @@ public class ModularAI
     public void DoUpdate()
     {
         Fighter target = NearestTarget();
-        if (parent.Grounded() || parent.currentState == Fighter.State.LedgeGrab || parent.currentState == Fighter.State.Respawn)
+        Fighter.State state = parent.currentState;
+        if (parent.Grounded() || state == Fighter.State.LedgeGrab || state == Fighter.State.Respawn)
         {
             usedUpSpecial = false;
         }
 
-        if (parent.currentState == Fighter.State.LedgeGrab)
+        if (state == Fighter.State.LedgeGrab)
         {
             output = Drift(Home(target));
             Press(output, "A");
@@ -140,8 +141,7 @@ public class ModularAI
             {
                 Hold(desires, "Y");
             }
-            desires.Add(new AI_ControlsDesire("L_X", to.normalized.x));
-            desires.Add(new AI_ControlsDesire("L_Y", to.normalized.y));
+            AddAim(desires, to);
             return desires;
         }
         if (!parent.HasAnotherJump() && usedUpSpecial)
@@ -166,10 +166,19 @@ public class ModularAI
         {
             desires = new List<AI_ControlsDesire>();
             Press(desires, "Y");
-            desires.Add(new AI_ControlsDesire("L_X", to.normalized.x));
-            desires.Add(new AI_ControlsDesire("L_Y", to.normalized.y));
+            AddAim(desires, to);
         }
         return desires;
+    }
+
+    /// <summary>
+    /// The stick toward home, its horizontal part at full tilt unless home is within a unit across,
+    /// so a steered up-special keeps drifting home at full speed.
+    /// </summary>
+    static void AddAim(List<AI_ControlsDesire> desires, Vector2 to)
+    {
+        desires.Add(new AI_ControlsDesire("L_X", Mathf.Clamp(to.x, -1f, 1f)));
+        desires.Add(new AI_ControlsDesire("L_Y", to.normalized.y));
     }
 
     List<AI_ControlsDesire> Drift(Vector2 home)
@@ -184,9 +193,9 @@ public class ModularAI
     }
 
     /// <summary>
-    /// Plain movement: walk toward the target but stop at an edge with no ground beyond, get up when
-    /// knocked down, jump to a target well above (holding the jump while it is still above, midair jump when falling short),
-    /// hold down to drop through a platform to a target below.
+    /// Plain movement: walk toward the target but not off the stage, get up when knocked down, jump
+    /// to a target well above (held while rising, midair jump when falling short), hold down to drop
+    /// through a platform to a target below.
     /// </summary>
     List<AI_ControlsDesire> Approach(Fighter target)
     {
@@ -200,9 +209,18 @@ public class ModularAI
         if (Mathf.Abs(to.x) > 0.5f)
         {
             x = Mathf.Sign(to.x);
-            if (parent.Grounded() && !parent.CheckGround(x < 0f, 1.5f))
+            // No ground that way: standing, the fighter stops at the edge; in the air, it heads
+            // back over the stage.
+            if (!parent.CheckGround(x < 0f, 1.5f))
             {
-                x = 0f;
+                if (parent.Grounded())
+                {
+                    x = 0f;
+                }
+                else
+                {
+                    x = Mathf.Sign(Home(target).x - parent.transform.position.x);
+                }
             }
         }
         desires.Add(new AI_ControlsDesire("L_X", x));
