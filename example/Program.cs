@@ -42,7 +42,7 @@ public static class Program
         RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Stage, 5f, "start");
         Say("stage loaded: " + string.Join(" vs ", FFF.charNames, 1, 2));
 
-        float next = 0f;
+        float next = Time.realtimeSinceStartup;
         while (!FFF.WIN)
         {
             Engine.Frame();

@@ -32,7 +32,7 @@ public class Jitsugyoka : MoveSet
 	private float boost;
 	private float boost_amt = 3f;
 	private float shooting;
-	bool opened_market = true;
+	bool opened_market = false;
 	bool crouching;
 	[HideInInspector]
 	public bool showshop;

@@ -72,7 +72,7 @@ public class Volleybrawler : MoveSet
         // The ball is in hand only when none is out and the respawn delay has run down; thrown
         // balls do not come back by themselves.
         hasBall = ball == null && ballRespawn <= 0;
-        // A ball left out four seconds past the respawn delay explodes by itself.
+        // A ball left out four seconds (counted from the throw) explodes by itself.
         if (ball != null && ballRespawn <= -4f)
         {
             StartCoroutine(ExplodeBall(Vector2.zero));
@@ -350,6 +350,7 @@ public class Volleybrawler : MoveSet
         g.GetComponent<Rigidbody2D>().velocity = stick * 15f;
         g.GetComponent<Rigidbody2D>().angularVelocity = 1000f;
         ball = g;
+        ballRespawn = 0f;
         rig.velocity = Vector2.zero;
         spiking = true;
         fighter.direction = stick;

@@ -37,6 +37,17 @@ public abstract class Host
         Engine.Frame();
     }
 
+    /// <summary>
+    /// A device joins on a press that the player list sees, as a scene's controls see it.
+    /// </summary>
+    protected static void Join(string key)
+    {
+        Input.Press(key);
+        JoystickManager.NumPlayers();
+        Engine.Frame();
+        Input.Release(key);
+    }
+
     protected static void Hold(string key, float seconds)
     {
         Input.Press(key);
@@ -54,22 +65,26 @@ public abstract class Host
     }
 
     /// <summary>
-    /// A stage with the named fighters: player 1 on the left keyboard side, the others CPUs of the
-    /// given type, spawned by the stage's own SpawnPoints; runs past prematch.
+    /// The stage with the named fighters, spawned by its own SpawnPoints: players 1 and 2 on the
+    /// two keyboard sides, any more as CPUs of cpuType. Runs past prematch.
     /// </summary>
-    protected static Fighter[] Match(string cpuType, params string[] fighters)
+    protected static Fighter[] Match(params string[] fighters)
     {
-        Tap("space");
-        for (int i = 1; i < fighters.Length; i++)
+        return CpuMatch("basic", fighters);
+    }
+
+    protected static Fighter[] CpuMatch(string cpuType, params string[] fighters)
+    {
+        Join("space");
+        Join("[0]");
+        for (int i = 2; i < fighters.Length; i++)
         {
             JoystickManager.AddCPU(cpuType);
         }
-        FFF.charNames = new string[5];
-        for (int i = 0; i < 5; i++)
-        {
-            FFF.charNames[i] = i >= 1 && i <= fighters.Length ? fighters[i - 1] : "";
-        }
+        FFF.charNames = new[] { "", "", "", "", "" };
+        fighters.CopyTo(FFF.charNames, 1);
         Engine.LoadScene(Scenes.Stage);
+        Engine.Frame();
         RunUntil(() => !FFF.PREMATCH, 5f);
         Fighter[] result = new Fighter[fighters.Length];
         foreach (Fighter f in Fighter.ALL_FIGHTERS)

@@ -14,7 +14,7 @@ namespace UnityEngine
 
         internal void Step()
         {
-            if (!enabled || connectedBody == null || !connectedBody.simulated)
+            if (!enabled || connectedBody == null || !connectedBody.simulated || !connectedBody.gameObject.activeInHierarchy)
             {
                 return;
             }

@@ -11,11 +11,23 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>
-    /// Listeners added at run time; they are not serialized, so a clone starts with none.
+    /// A listener set in the Inspector: the method of that name on the target's scripts.
+    /// </summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public GameObject target;
+        public string method;
+    }
+
+    /// <summary>
+    /// Persistent calls are serialized (a prefab lists them as "calls"); listeners added at run
+    /// time are not, so a clone starts with none of those.
     /// </summary>
     [Serializable]
     public class UnityEvent
     {
+        public List<PersistentCall> calls = new List<PersistentCall>();
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
@@ -35,6 +47,10 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall c in calls)
+            {
+                c.target.SendMessage(c.method, SendMessageOptions.RequireReceiver);
+            }
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();
