@@ -14,6 +14,11 @@ public abstract class Host
 {
     protected Host()
     {
+        Fresh();
+    }
+
+    protected static void Fresh()
+    {
         Engine.Reset();
         JoystickManager.Reset();
         UnityEngine.Random.InitState(7);
