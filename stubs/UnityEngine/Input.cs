@@ -149,17 +149,17 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return Mouse(key, mouse) ?? GetKey(KeyNames.Of(key));
+            return GetKey(KeyNames.Of(key));
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return Mouse(key, mouseDown) ?? GetKeyDown(KeyNames.Of(key));
+            return GetKeyDown(KeyNames.Of(key));
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return Mouse(key, mouseUp) ?? GetKeyUp(KeyNames.Of(key));
+            return GetKeyUp(KeyNames.Of(key));
         }
 
         public static bool GetButton(string name)
@@ -243,16 +243,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        static bool? Mouse(KeyCode key, bool[] state)
-        {
-            int b = (int)key - (int)KeyCode.Mouse0;
-            if (b < 0 || b > 6)
-            {
-                return null;
-            }
-            return b < 3 && state[b];
         }
     }
 }
