@@ -17,6 +17,7 @@ public static class Program
 
         // The title card shows after the intro; Return on it loads character select.
         RunUntil(() => UnityEngine.Object.FindObjectOfType<ConceptTitleCard>() != null, 15f, "intro");
+        Say("title shows; Return");
         Tap("return");
         RunUntil(() => CharSelect.inst != null && CharSelect.inst.gameObject.activeInHierarchy, 5f, "title");
         Say("character select");
