@@ -12,6 +12,7 @@ public class FFFConsole : MonoBehaviour {
 	void Awake () {
 		text = GetComponent<Text>();
 		inst = this;
+		Application.logMessageReceived += (line, stack, type) => Log(line);
 	}
 
 	public static bool Active () {

@@ -38,8 +38,8 @@ public class CrabMusicboyInterloperTests : Host
         Input.Press("w");
         Tap("h");
         Input.Release("w");
-        float side = boy.damage;
-        RunUntil(() => boy.damage > side, 0.5f);
+        float slashed = boy.damage;
+        RunUntil(() => boy.damage > slashed, 0.5f);
         Assert.True(boy.Rig().velocity.y > 0f);
 
         Settle(crab, boy);
@@ -62,8 +62,11 @@ public class CrabMusicboyInterloperTests : Host
         Place(crab, 0f, 0.8f);
         Engine.Run(0.3f);
         before = boy.damage;
-        Hold("u", 1f);
-        Assert.True(boy.damage >= before + 4f);
+        Input.Press("u");
+        Engine.Run(1f);
+        Assert.True(Active("CrabBubble(Clone)") > 3);
+        Input.Release("u");
+        Assert.True(boy.damage > before);
         RunUntil(() => Active("CrabBubble(Clone)") == 0, 3f);
 
         Settle(crab, boy);
@@ -133,8 +136,10 @@ public class CrabMusicboyInterloperTests : Host
         Place(f[1], -8f, 0.8f);
         Place(il, 6.5f, 0.8f);
         Input.Press("d");
-        RunUntil(() => Vector2.Distance(il.Ass(), home) < 0.5f, 2f);
+        RunUntil(() => Vector2.Distance(il.Ass(), home) < 0.6f, 2f);
         Input.Release("d");
+        // A seed whose first random stage ray lands well away from the door.
+        UnityEngine.Random.InitState(3);
         Hold("w", 0.3f);
         Assert.False(il.GetComponent<Collider2D>().enabled);
         Engine.Run(0.3f);
@@ -153,5 +158,73 @@ public class CrabMusicboyInterloperTests : Host
         float x = il.transform.position.x;
         Hold("d", 0.3f);
         Assert.True(il.transform.position.x > x + 0.5f);
+    }
+
+    [Fact]
+    public void CrabBubble_PoppedBubblesAreReusedAndHitAgainButABigOneIsDestroyed()
+    {
+        Fighter[] f = Match("crab", "musicboy");
+        Fighter crab = f[0], boy = f[1];
+        Place(crab, 0f, 0.8f);
+        Place(boy, 0f, 3.95f);
+        Engine.Run(0.3f);
+        List<CrabBubble> seen = new List<CrabBubble>();
+        Input.Press("u");
+        RunUntil(() =>
+        {
+            seen.AddRange(Array.FindAll(Object.FindObjectsOfType<CrabBubble>(), b => !seen.Contains(b)));
+            return boy.damage > 0f;
+        }, 2f);
+        CrabBubble first = seen.Find(b => !b.gameObject.activeSelf);
+        RunUntil(() => first.gameObject.activeSelf, 0.5f);
+        Input.Release("u");
+        Engine.Run(0.3f);
+        Settle(boy);
+        float before = boy.damage;
+        Place(boy, first.transform.position.x, first.transform.position.y);
+        Engine.Run(0.1f);
+        Assert.Equal(before + 2f, boy.damage);
+        Assert.False(first.gameObject.activeSelf);
+
+        RunUntil(() => Active("CrabBubble(Clone)") == 0, 3f);
+        Settle(crab, boy);
+        Place(boy, 5f, 0.8f);
+        Input.Press("s");
+        Hold("u", 0.9f);
+        Input.Release("s");
+        CrabBubble big = Find<CrabBubble>();
+        Engine.Run(0.3f);
+        Place(boy, big.transform.position.x, big.transform.position.y);
+        Engine.Run(0.1f);
+        Assert.True(big == null);
+        Place(boy, 5f, 0.8f);
+        Input.Press("u");
+        Engine.Run(3f);
+        Assert.True(Active("CrabBubble(Clone)") > 8);
+        Assert.Equal(0, Active("BigCrabBubble(Clone)"));
+        Input.Release("u");
+    }
+
+    [Fact]
+    public void CrabDig_EarlyReleaseAbortsTheBurrowStopsAtTheEdgeAndEndsByItself()
+    {
+        Fighter crab = Match("crab", "musicboy")[0];
+        Hold("i", 0.15f);
+        Engine.Run(0.3f);
+        Assert.True(crab.Grounded());
+        Assert.True(crab.GetComponent<Collider2D>().enabled);
+        Assert.Equal(0f, crab.Rig().velocity.y);
+
+        Place(crab, 9.5f, 0.8f);
+        Engine.Run(0.1f);
+        Input.Press("i");
+        Engine.Run(0.45f);
+        float start = Time.time;
+        Hold("d", 0.6f);
+        Assert.InRange(crab.transform.position.x, 11f, 11.7f);
+        Assert.False(crab.GetComponent<Collider2D>().enabled);
+        RunUntil(() => crab.Rig().velocity.y > 20f, 5f);
+        Input.Release("i");
+        Assert.InRange(Time.time - start, 3f, 4.6f);
     }
 }

@@ -46,6 +46,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             quitRequested = false;
+            logMessageReceived = null;
         }
     }
 }
