@@ -93,7 +93,7 @@ public class F22JitsugyokaTests : Host
         {
             Tap("u");
         }
-        while (j.shop.selected != item)
+        for (int i = 0; i < 12 && j.shop.selected != item; i++)
         {
             Tap(j.shop.selected < item ? "w" : "s");
             Engine.Run(0.12f);
@@ -196,21 +196,23 @@ public class F22JitsugyokaTests : Host
     }
 
     [Fact]
-    public void Shop_BuysALockedItemOnceAndItsGearChangesTheMove()
+    public void Shop_BuysALockedTierWithTheTiersBelowAndRefusesOwnedGear()
     {
         Jitsugyoka j = Jitsu(out _);
+        j.market.cash = 10f;
         Input.Press("left ctrl");
         Engine.Frame();
+        Buy(j, 7);
+        Assert.Contains("> Jetpack  OWNED", j.shop.text.text);
+        Assert.Contains("Rocket Boots  OWNED", j.shop.text.text);
+        Assert.Equal(3f, j.market.Cash());
         Buy(j, 6);
-        Assert.Contains("> Rocket Boots  OWNED", j.shop.text.text);
-        Assert.Equal(2f, j.market.Cash());
-        Tap("space");
-        Assert.Equal(2f, j.market.Cash());
-        Assert.Equal(new[] { "MNV0" }, j.equipment);
+        Assert.Equal(3f, j.market.Cash());
+        Assert.Equal(new[] { "MNV1" }, j.equipment);
         Input.Release("left ctrl");
         Engine.Run(0.2f);
         Tap("u");
-        Assert.Equal(20f, j.GetComponent<Rigidbody2D>().velocity.y, 1);
+        Assert.Equal(24f, j.GetComponent<Rigidbody2D>().velocity.y, 1);
     }
 
     [Fact]
