@@ -4,8 +4,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
-        Warning = 2,
         Log = 3,
         Exception = 4
     }
@@ -23,11 +21,6 @@ namespace UnityEngine
         /// True once the game has called Quit; the host ends its run on it. Engine.Reset clears it.
         /// </summary>
         public static bool quitRequested { get; private set; }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
 
         public static void Quit()
         {

@@ -9,13 +9,5 @@ namespace UnityEngine
         public bool allowSceneActivation = true;
 
         public bool isDone { get; internal set; }
-
-        /// <summary>
-        /// 0.9 while waiting, 1 once done.
-        /// </summary>
-        public float progress
-        {
-            get { return isDone ? 1f : 0.9f; }
-        }
     }
 }

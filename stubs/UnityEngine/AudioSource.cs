@@ -8,7 +8,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public int priority = 128;
 
@@ -19,13 +18,9 @@ namespace UnityEngine
         [NonSerialized]
         private bool playing;
         [NonSerialized]
-        private bool paused;
-        [NonSerialized]
         private float startClock;
         [NonSerialized]
         private float startPosition;
-        [NonSerialized]
-        private float oneShotEnd = -1f;
 
         private static float Clock
         {
@@ -35,14 +30,7 @@ namespace UnityEngine
         // Clip seconds played since Play, advancing at the pitch rate.
         private float Position
         {
-            get
-            {
-                if (paused)
-                {
-                    return startPosition;
-                }
-                return startPosition + (Clock - startClock) * Math.Abs(m_Pitch);
-            }
+            get { return startPosition + (Clock - startClock) * Math.Abs(m_Pitch); }
         }
 
         public float pitch
@@ -63,11 +51,7 @@ namespace UnityEngine
         {
             get
             {
-                if (oneShotEnd >= 0f && Clock < oneShotEnd)
-                {
-                    return true;
-                }
-                if (!playing || paused || clip == null)
+                if (!playing || clip == null)
                 {
                     return false;
                 }
@@ -75,38 +59,10 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                if (!playing || clip == null || (!paused && !isPlaying))
-                {
-                    return 0f;
-                }
-                float p = Position;
-                if (loop)
-                {
-                    return clip.length > 0f ? p % clip.length : 0f;
-                }
-                return p;
-            }
-            set
-            {
-                startPosition = Math.Max(0f, value);
-                startClock = Clock;
-            }
-        }
-
-        // Starts the clip from the beginning, or resumes it when paused.
+        // Starts the clip from the beginning.
         public void Play()
         {
-            if (paused && playing)
-            {
-                UnPause();
-                return;
-            }
             playing = clip != null;
-            paused = false;
             startPosition = 0f;
             startClock = Clock;
         }
@@ -114,42 +70,7 @@ namespace UnityEngine
         public void Stop()
         {
             playing = false;
-            paused = false;
             startPosition = 0f;
-            oneShotEnd = -1f;
-        }
-
-        public void Pause()
-        {
-            if (playing && !paused)
-            {
-                startPosition = Position;
-                paused = true;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (paused)
-            {
-                paused = false;
-                startClock = Clock;
-            }
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null)
-            {
-                return;
-            }
-            float end = Clock + clip.length / Math.Max(Math.Abs(m_Pitch), 0.0001f);
-            oneShotEnd = Math.Max(oneShotEnd, end);
         }
 
         private void OnEnable()

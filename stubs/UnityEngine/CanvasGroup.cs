@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         [SerializeField]
         private float m_Alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
 
         // Clamped to 0..1, as Unity does.
         public float alpha

@@ -9,10 +9,5 @@ namespace UnityEngine
         {
             this.alpha = alpha;
         }
-
-        public float GetAlpha()
-        {
-            return alpha;
-        }
     }
 }

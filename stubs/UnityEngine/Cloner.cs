@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
         {
             if (original == null)
             {
@@ -39,33 +39,24 @@ namespace UnityEngine
 
             root.name = src.name + "(Clone)";
             Transform rt = root.tr;
-            if (parent != null)
-            {
-                rt.parentTr = parent;
-                parent.children.Add(rt);
-            }
             if (position.HasValue)
             {
                 rt.position = position.Value;
                 rt.rotation = rotation.Value;
             }
-            else if (parent == null || worldPositionStays)
+            else
             {
                 rt.position = src.tr.position;
                 rt.rotation = src.tr.rotation;
             }
 
-            bool live = parent == null || !parent.go.isTemplate;
-            if (live)
+            foreach (GameObject g in made)
             {
-                foreach (GameObject g in made)
-                {
-                    g.isTemplate = false;
-                    Engine.objects.Add(g);
-                    Engine.components.AddRange(g.comps);
-                }
-                Engine.RefreshTree(root);
+                g.isTemplate = false;
+                Engine.objects.Add(g);
+                Engine.components.AddRange(g.comps);
             }
+            Engine.RefreshTree(root);
             Object result;
             return (T)(map.TryGetValue(original, out result) ? result : root);
         }

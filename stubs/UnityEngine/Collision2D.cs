@@ -19,25 +19,21 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// What the receiver of OnCollisionEnter2D/Stay2D/Exit2D is told: collider and rigidbody are
-    /// the other's, otherCollider and otherRigidbody its own, relativeVelocity the other body's
-    /// velocity minus its own before the push-out.
+    /// What the receiver of OnCollisionEnter2D/Stay2D/Exit2D is told: collider is the other's,
+    /// otherRigidbody its own, relativeVelocity the other body's velocity minus its own before
+    /// the push-out.
     /// </summary>
     public class Collision2D
     {
         internal Collision2D(Collider2D collider, Collider2D otherCollider, Vector2 relativeVelocity, ContactPoint2D[] contacts)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
-            rigidbody = collider.attachedRigidbody;
             otherRigidbody = otherCollider.attachedRigidbody;
             this.relativeVelocity = relativeVelocity;
             this.contacts = contacts;
         }
 
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
-        public Rigidbody2D rigidbody { get; }
         public Rigidbody2D otherRigidbody { get; }
         public Vector2 relativeVelocity { get; }
         public ContactPoint2D[] contacts { get; }

@@ -14,20 +14,8 @@ namespace UnityEngine
         [NonSerialized] internal bool keepOnLoad;
         [NonSerialized] int m_Layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         internal GameObject(string name, bool template)
@@ -131,19 +119,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in comps)
-            {
-                if (!c.isDead && c is T)
-                {
-                    found.Add((T)(object)c);
-                }
-            }
-            return found.ToArray();
-        }
-
         /// <summary>
         /// Depth first, this object first; only objects active in the hierarchy unless includeInactive.
         /// </summary>
@@ -205,16 +180,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             SendMessage(methodName, null, options);
@@ -245,40 +210,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        /// <summary>
-        /// The first live object in the scene with that name, or a path ("A/B") from a root.
-        /// </summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject g in Engine.objects)
-            {
-                if (g.isDead || !g.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (name.Contains("/"))
-                {
-                    if (g.tr.parentTr == null)
-                    {
-                        string[] parts = name.Split('/', 2);
-                        if (g.name == parts[0])
-                        {
-                            Transform t = g.tr.Find(parts[1]);
-                            if (t != null && t.go.activeInHierarchy)
-                            {
-                                return t.go;
-                            }
-                        }
-                    }
-                }
-                else if (g.name == name)
-                {
-                    return g;
-                }
-            }
-            return null;
         }
     }
 }

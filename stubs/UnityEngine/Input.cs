@@ -14,14 +14,8 @@ namespace UnityEngine
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly bool[] mouse = new bool[3];
         static readonly bool[] mouseDown = new bool[3];
-        static readonly bool[] mouseUp = new bool[3];
         static string typed = "";
         static string[] joysticks = new string[0];
-
-        /// <summary>
-        /// The pointer in screen pixels; the host sets it.
-        /// </summary>
-        public static Vector3 mousePosition;
 
         // Host side. Down and Up flags hold for the next frame only.
 
@@ -73,10 +67,6 @@ namespace UnityEngine
             {
                 mouseDown[button] = true;
             }
-            else if (!pressed && mouse[button])
-            {
-                mouseUp[button] = true;
-            }
             mouse[button] = pressed;
         }
 
@@ -94,7 +84,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Nothing held, no axes, no typed text, no joysticks, pointer at 0.
+        /// Nothing held, no axes, no typed text, no joysticks.
         /// </summary>
         public static void ResetAll()
         {
@@ -109,11 +99,9 @@ namespace UnityEngine
             {
                 mouse[i] = false;
                 mouseDown[i] = false;
-                mouseUp[i] = false;
             }
             typed = "";
             joysticks = new string[0];
-            mousePosition = new Vector3(0f, 0f, 0f);
         }
 
         internal static void EndFrame()
@@ -125,7 +113,6 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
             {
                 mouseDown[i] = false;
-                mouseUp[i] = false;
             }
             typed = "";
         }
@@ -183,34 +170,14 @@ namespace UnityEngine
             return axes.TryGetValue(name, out v) ? v : 0f;
         }
 
-        public static float GetAxisRaw(string name)
-        {
-            return GetAxis(name);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return mouse[button];
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return mouseDown[button];
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return mouseUp[button];
-        }
-
         public static string inputString
         {
             get { return typed; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return down.Count > 0 || buttonsDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; }
         }
 
         public static string[] GetJoystickNames()

@@ -42,22 +42,11 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return "";
             }
-            JsonSerializerOptions o = options;
-            if (prettyPrint)
-            {
-                o = new JsonSerializerOptions(options);
-                o.WriteIndented = true;
-            }
-            return JsonSerializer.Serialize(obj, obj.GetType(), o);
+            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
 
         public static T FromJson<T>(string json)

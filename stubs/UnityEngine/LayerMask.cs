@@ -14,14 +14,7 @@ namespace UnityEngine
 
         static bool loaded;
         static readonly Dictionary<string, int> layersByName = new Dictionary<string, int>();
-        static readonly string[] namesByLayer = new string[32];
         static readonly bool[,] ignored = new bool[32, 32];
-
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
 
         public static implicit operator int(LayerMask mask)
         {
@@ -44,16 +37,6 @@ namespace UnityEngine
                 return layer;
             }
             return -1;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            Load();
-            if (layer < 0 || layer > 31)
-            {
-                return "";
-            }
-            return namesByLayer[layer] ?? "";
         }
 
         public static int GetMask(params string[] layerNames)
@@ -90,7 +73,6 @@ namespace UnityEngine
                 throw new InvalidOperationException("Physics2D.json: layer " + layerName + " = " + layer + " is outside 0..31");
             }
             layersByName[layerName] = layer;
-            namesByLayer[layer] = layerName;
         }
 
         /// <summary>

@@ -3,6 +3,5 @@ namespace UnityEngine.UI
 {
     public class Mask : MonoBehaviour
     {
-        public bool showMaskGraphic = true;
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public Color color
         {
             get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
         }
 
         public void SetColor(string name, Color value)
@@ -42,11 +41,6 @@ namespace UnityEngine
                 return c;
             }
             return new Color(0f, 0f, 0f, 0f);
-        }
-
-        public bool HasProperty(string name)
-        {
-            return colors.ContainsKey(name);
         }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public Color[] colors = new Color[0];
 
         public Mesh()
         {
@@ -18,8 +16,6 @@ namespace UnityEngine
         {
             name = source.name + " Instance";
             vertices = (Vector3[])source.vertices.Clone();
-            triangles = (int[])source.triangles.Clone();
-            colors = (Color[])source.colors.Clone();
         }
 
         public void GetVertices(List<Vector3> vertices)

@@ -27,11 +27,6 @@ namespace UnityEngine
                 }
                 return sharedMesh;
             }
-            set
-            {
-                sharedMesh = value;
-                meshOwned = true;
-            }
         }
     }
 }

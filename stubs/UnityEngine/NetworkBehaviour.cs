@@ -10,10 +10,6 @@ namespace UnityEngine.Networking
         /// </summary>
         public bool isServer { get; set; }
 
-        public bool isClient { get; set; }
-
-        public bool isLocalPlayer { get; set; }
-
         public short playerControllerId;
     }
 

@@ -81,34 +81,14 @@ namespace UnityEngine
             return !Same(a, b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !Same(o, null);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+            return Cloner.Instantiate(original, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
+            return Cloner.Instantiate(original, position, rotation);
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ namespace UnityEngine
         public bool velocityOverLifetimeEnabled;
         public float velocityOverLifetimeX;
         public float velocityOverLifetimeY;
-        public float velocityOverLifetimeZ;
 
         [SerializeField]
         private float m_SimulationSpeed = 1f;
@@ -75,16 +74,6 @@ namespace UnityEngine
             get { return Alive; }
         }
 
-        public bool isStopped
-        {
-            get { return !Alive; }
-        }
-
-        public bool isEmitting
-        {
-            get { return Alive && (loop || Elapsed < duration); }
-        }
-
         // Particles emitted at emissionRate that are still within their lifetime; 0 once stopped.
         public int particleCount
         {
@@ -124,11 +113,6 @@ namespace UnityEngine
         public void Stop()
         {
             Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        }
-
-        public void Stop(bool withChildren)
-        {
-            Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
         }
 
         // With no particles simulated, both behaviours leave nothing alive.

@@ -15,24 +15,6 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public float duration
-            {
-                get { return system.duration; }
-                set { system.duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return system.loop; }
-                set { system.loop = value; }
-            }
-
-            public MinMaxCurve startLifetime
-            {
-                get { return new MinMaxCurve(system.startLifetime); }
-                set { system.startLifetime = value.constant; }
-            }
-
             public MinMaxGradient startColor
             {
                 get { return new MinMaxGradient(system.startColor); }
@@ -55,12 +37,6 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public bool enabled
-            {
-                get { return system.velocityOverLifetimeEnabled; }
-                set { system.velocityOverLifetimeEnabled = value; }
-            }
-
             public MinMaxCurve x
             {
                 get { return new MinMaxCurve(system.velocityOverLifetimeX); }
@@ -71,12 +47,6 @@ namespace UnityEngine
             {
                 get { return new MinMaxCurve(system.velocityOverLifetimeY); }
                 set { system.velocityOverLifetimeY = value.constant; }
-            }
-
-            public MinMaxCurve z
-            {
-                get { return new MinMaxCurve(system.velocityOverLifetimeZ); }
-                set { system.velocityOverLifetimeZ = value.constant; }
             }
         }
 

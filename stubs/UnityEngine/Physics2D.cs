@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         static readonly Vector2 defaultGravity = new Vector2(0f, -9.81f);
 
@@ -392,11 +391,6 @@ namespace UnityEngine
             messages.Add(m);
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return First(Cast(origin, 0f, direction, distance, layerMask));
-        }
-
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(origin, 0f, direction, distance, layerMask);
@@ -430,8 +424,8 @@ namespace UnityEngine
         /// <summary>
         /// Sweeps a point (or a circle, as the boxes grown by its radius) along the normalized
         /// direction and returns every collider in the simulation on the mask's layers, triggers
-        /// included, nearest first. A cast that starts inside a box hits it at distance 0 with
-        /// the normal against the direction. The point lies on the collider's surface.
+        /// included, nearest first. A cast that starts inside a box hits it at distance 0 at the
+        /// origin; otherwise the point lies on the collider's surface.
         /// </summary>
         static RaycastHit2D[] Cast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
         {
@@ -447,7 +441,7 @@ namespace UnityEngine
                 Vector2 hi = (Vector2)s.bounds.max + new Vector2(radius, radius);
                 if (origin.x >= lo.x && origin.x <= hi.x && origin.y >= lo.y && origin.y <= hi.y)
                 {
-                    hits.Add(new RaycastHit2D(s.collider, origin, -dir, 0f));
+                    hits.Add(new RaycastHit2D(s.collider, origin, 0f));
                     continue;
                 }
                 float enter = float.NegativeInfinity;
@@ -484,7 +478,7 @@ namespace UnityEngine
                     continue;
                 }
                 Vector2 centre = origin + dir * enter;
-                hits.Add(new RaycastHit2D(s.collider, centre - normal * radius, normal, enter));
+                hits.Add(new RaycastHit2D(s.collider, centre - normal * radius, enter));
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

@@ -243,9 +243,7 @@ namespace UnityEngine
                 {
                     mask = LayerMask.GetMask(v.EnumerateArray().Select(e => e.GetString()).ToArray());
                 }
-                LayerMask lm = new LayerMask();
-                lm.value = mask;
-                return lm;
+                return (LayerMask)mask;
             }
             if (t.IsArray || Serialization.IsList(t))
             {

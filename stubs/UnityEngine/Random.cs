@@ -43,23 +43,16 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = (float)(rng.NextDouble() * 2.0 - 1.0);
-                float angle = (float)(rng.NextDouble() * 2.0 * Math.PI);
-                float r = Mathf.Sqrt(1f - z * z);
-                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-            }
-        }
-
+        // A point on the unit sphere, scaled by the cube root of a uniform draw.
         public static Vector3 insideUnitSphere
         {
             get
             {
                 float r = (float)Math.Pow(rng.NextDouble(), 1.0 / 3.0);
-                return onUnitSphere * r;
+                float z = (float)(rng.NextDouble() * 2.0 - 1.0);
+                float angle = (float)(rng.NextDouble() * 2.0 * Math.PI);
+                float s = Mathf.Sqrt(1f - z * z);
+                return new Vector3(s * Mathf.Cos(angle), s * Mathf.Sin(angle), z) * r;
             }
         }
     }

@@ -19,11 +19,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         /// <summary>
         /// GameObject: the template read once from Resources/path.json (null when absent);
         /// TextAsset: Resources/path.txt (null when absent); other assets: a blank placeholder named

@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
@@ -22,11 +21,6 @@ namespace UnityEngine.SceneManagement
         public string name
         {
             get { return sceneName ?? ""; }
-        }
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(sceneName);
         }
     }
 

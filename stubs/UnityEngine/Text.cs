@@ -5,7 +5,5 @@ namespace UnityEngine.UI
     {
         public string text = string.Empty;
         public Font font;
-        public int fontSize = 14;
-        public TextAnchor alignment = TextAnchor.UpperLeft;
     }
 }

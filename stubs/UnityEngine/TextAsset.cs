@@ -5,15 +5,6 @@ namespace UnityEngine
     {
         public string text = string.Empty;
 
-        public TextAsset()
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            this.text = text;
-        }
-
         public override string ToString()
         {
             return text;

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float fixedDeltaTime
         {
             get { return Engine.fixedDeltaTime; }
-            set { Engine.fixedDeltaTime = value; }
         }
 
         public static float timeScale
@@ -31,11 +30,6 @@ namespace UnityEngine
         public static float time
         {
             get { return (float)Engine.time; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)Engine.unscaledTime; }
         }
 
         public static float timeSinceLevelLoad

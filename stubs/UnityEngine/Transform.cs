@@ -53,18 +53,6 @@ namespace UnityEngine
             set { lr = parentTr == null ? value : Inverse(parentTr.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return lr.eulerAngles; }
-            set { lr = Quaternion.Euler(value); }
-        }
-
         /// <summary>
         /// The product of the scales up the hierarchy (rotation ignored, as Unity's approximation).
         /// </summary>
@@ -108,16 +96,6 @@ namespace UnityEngine
                 }
                 return t;
             }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public IEnumerator GetEnumerator()
@@ -176,15 +154,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsFirstSibling()
-        {
-            if (parentTr != null)
-            {
-                parentTr.children.Remove(this);
-                parentTr.children.Insert(0, this);
-            }
-        }
-
         /// <summary>
         /// A path of child names ("Arms/Left"), inactive children included.
         /// </summary>
@@ -229,11 +198,6 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = lp + lr * Mul(ls, point);
@@ -244,16 +208,6 @@ namespace UnityEngine
         {
             Vector3 p = parentTr == null ? point : parentTr.InverseTransformPoint(point);
             return Div(Inverse(lr) * (p - lp), ls);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Inverse(rotation) * direction;
         }
 
         static Vector3 Mul(Vector3 a, Vector3 b)
