@@ -157,6 +157,71 @@ public class F22JitsugyokaTests : Host
     }
 
     [Fact]
+    public void J16_JitsugyokaSpecialsAndMidairBoost()
+    {
+        Jitsugyoka j = Jitsu(out Fighter crab);
+        Fighter me = j.GetComponent<Fighter>();
+        j.market.cash = 33f;
+        Input.Press("left ctrl");
+        Engine.Frame();
+        Buy(j, 7);
+        Input.Release("left ctrl");
+        Engine.Run(0.3f);
+        // Jetpack: the midair jump itself adds no lift, holding A and up keeps rising.
+        Hold("space", 0.1f);
+        Engine.Frame();
+        Input.Press("space");
+        Input.Press("w");
+        Engine.Run(1.5f);
+        Assert.InRange(me.Rig().velocity.y, 2.5f, 3.5f);
+        Assert.True(me.transform.position.y > 6f);
+        Assert.All(j.rockets, r => Assert.True(r.active));
+        Input.Release("space");
+        Input.Release("w");
+        Engine.Run(0.3f);
+        Assert.True(me.Rig().velocity.y < -4f);
+        RunUntil(() => me.Grounded(), 3f);
+
+        Engine.Run(0.3f);
+        Input.Press("left ctrl");
+        Engine.Frame();
+        Buy(j, 9);
+        Input.Release("left ctrl");
+        Engine.Run(0.3f);
+        Input.Press("d");
+        Input.Press("u");
+        Engine.Run(0.9f);
+        Assert.Null(Find<OmenLaser>());
+        RunUntil(() => crab.damage > 0f, 0.5f);
+        Assert.Equal(8f, crab.damage);
+        Engine.Run(1f);
+        Input.Release("u");
+        Input.Release("d");
+        Assert.Equal(32f, crab.damage);
+
+        RunUntil(() => me.Grounded(), 3f);
+        Engine.Run(0.3f);
+        Input.Press("left ctrl");
+        Engine.Frame();
+        Buy(j, 10);
+        Input.Release("left ctrl");
+        Assert.Equal(new[] { "MNV1", "SPC1" }, j.equipment);
+        Assert.Equal(0f, j.market.Cash());
+        Engine.Run(0.3f);
+        Input.Press("u");
+        Engine.Run(0.9f);
+        Assert.Null(Live("Bomb"));
+        var bombs = new System.Collections.Generic.HashSet<Hit>();
+        RunUntil(() =>
+        {
+            bombs.UnionWith(Object.FindObjectsOfType<Hit>().Where(h => h.name.StartsWith("Bomb")));
+            return bombs.Count == 8;
+        }, 1.8f);
+        Assert.All(bombs, h => Assert.Equal(8f, h.damage));
+        Input.Release("u");
+    }
+
+    [Fact]
     public void Market_TradesStayWithinCashAndSharesAndSpendingSellsSharesOnlyWhenTheyCover()
     {
         Jitsugyoka j = Jitsu(out _);
