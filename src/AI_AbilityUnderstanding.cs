@@ -41,8 +41,8 @@ public abstract class AI_AbilityUnderstanding
 
     /// <summary>
     /// A move can be started when no other move runs and the fighter is free to act, standing or
-    /// above ground (off the stage the AI recovers instead), against a target above ground (a move
-    /// that carries the fighter would follow it off the stage).
+    /// above ground (off the stage the AI recovers instead). ModularAI asks understandings only
+    /// about a target above ground.
     /// </summary>
     protected bool CanStart(Fighter me, Fighter target)
     {
@@ -54,10 +54,6 @@ public abstract class AI_AbilityUnderstanding
         {
             return false;
         }
-        if (!target.Grounded() && !target.CheckGround(false, 0f))
-        {
-            return false;
-        }
         return me.Grounded() || me.CheckGround(false, 0f);
     }
 
@@ -65,7 +61,7 @@ public abstract class AI_AbilityUnderstanding
     /// Uses the move of button with the stick at stick. While the move it started runs, the stick
     /// stays on it and, with hold, the button stays down (a charge or a chained move); without hold
     /// the button is only tapped. Otherwise, when wanted and the fighter can start a move, the
-    /// button is pressed, after a frame with it up if it was still down.
+    /// button is pressed with the stick at stick, after a frame with it up if it was still down.
     /// </summary>
     protected List<AI_ControlsDesire> Press(Fighter me, Fighter target, bool wanted, bool hold, Vector2 stick)
     {
@@ -83,7 +79,13 @@ public abstract class AI_AbilityUnderstanding
                 {
                     desires.Add(new AI_ControlsDesire(button));
                 }
-                AddStick(desires, stick);
+                // Until the move is seen running the stick is let go, so a press the move set
+                // refuses (cooldown) does not walk the fighter; a move that did start reads the
+                // stick again from the next frame.
+                if (running)
+                {
+                    AddStick(desires, stick);
+                }
                 return desires;
             }
             active = false;
@@ -92,13 +94,15 @@ public abstract class AI_AbilityUnderstanding
         {
             return desires;
         }
-        if (!Controls.ButtonAtAll(button, me.player))
+        // A button still down is let go for a frame first; that frame is left to plain movement.
+        if (Controls.ButtonAtAll(button, me.player))
         {
-            desires.Add(new AI_ControlsDesire(button));
-            active = true;
-            seenRunning = false;
-            pressTime = Time.time;
+            return desires;
         }
+        desires.Add(new AI_ControlsDesire(button));
+        active = true;
+        seenRunning = false;
+        pressTime = Time.time;
         AddStick(desires, stick);
         return desires;
     }

@@ -4,10 +4,11 @@ using UnityEngine;
 /// <summary>
 /// The mind of a CPU fighter. Each update it rebuilds output, the buttons and axes its Joystick_CPU
 /// plays. The target is the nearest other living fighter. Hanging on a ledge it jumps up; off the
-/// stage (no ground below) it recovers first: midair jump, then up-special (Y) once, drifting
-/// toward the nearest stage node. Otherwise the first understanding, in the order added, that wants
-/// anything decides; with none the fighter walks to the target, jumps to a higher one and drops to
-/// a lower one, without walking off the stage.
+/// stage (no ground below, or below the nearest stage node) it recovers first: midair jump, then
+/// up-special (Y) once, drifting toward the nearest stage node. Otherwise, against a target on the
+/// stage, the first understanding, in the order added, that wants anything decides; with none the
+/// fighter walks to about a body's width from the target, jumps to a higher one and drops to a
+/// lower one, without walking off the stage. The stick it gives reaches no farther than 1.
 /// </summary>
 public class ModularAI
 {
@@ -23,6 +24,14 @@ public class ModularAI
 
     public void DoUpdate()
     {
+        List<AI_ControlsDesire> last = output;
+        Decide();
+        KeepRegisteringPresses(last);
+        ClampStick();
+    }
+
+    void Decide()
+    {
         Fighter target = NearestTarget();
         Fighter.State state = parent.currentState;
         if (parent.Grounded() || state == Fighter.State.LedgeGrab || state == Fighter.State.Respawn)
@@ -37,7 +46,11 @@ public class ModularAI
             return;
         }
 
-        bool offStage = !parent.Grounded() && !parent.CheckGround(false, 0f);
+        // Off the stage: in the air with no ground below, or below the nearest stage node (beside
+        // the stage's side, as after a jump from a ledge, or under the stage).
+        StageNode node = StageNodeMap.ClosestNode(parent.transform.position);
+        bool offStage = !parent.Grounded() && (!parent.CheckGround(false, 0f)
+            || (node != null && parent.transform.position.y < node.Position().y));
         if (offStage)
         {
             List<AI_ControlsDesire> recovery = Recovery(Home(target));
@@ -48,7 +61,8 @@ public class ModularAI
             }
         }
 
-        if (target != null)
+        // Against a target off the stage a move that carries the fighter would follow it off.
+        if (target != null && OnStage(target))
         {
             for (int i = 0; i < understandings.Count; i++)
             {
@@ -71,6 +85,72 @@ public class ModularAI
         }
     }
 
+    /// <summary>
+    /// The joystick plays the last update's output, and the fighter (whose update runs this AI)
+    /// updates before its move set, so a press of the last output that registers in this frame
+    /// starts its move only after this update: nothing an understanding reads shows that move yet
+    /// (AU_Omen, seeing X down and no move, would let go of it). The press is kept down this frame
+    /// so the move sees its button held on its first step.
+    /// </summary>
+    void KeepRegisteringPresses(List<AI_ControlsDesire> last)
+    {
+        for (int i = 0; i < last.Count; i++)
+        {
+            string button = last[i].button_or_axis;
+            if (button.Equals("L_X") || button.Equals("L_Y") || Wants(output, button))
+            {
+                continue;
+            }
+            if (Controls.ButtonDown(button, parent.player))
+            {
+                output.Add(new AI_ControlsDesire(button));
+            }
+        }
+    }
+
+    static bool Wants(List<AI_ControlsDesire> desires, string button)
+    {
+        for (int i = 0; i < desires.Count; i++)
+        {
+            if (desires[i].button_or_axis.Equals(button) && desires[i].value > 0.5f)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Understandings give the stick as a vector toward what they aim at; a stick reaches no
+    /// farther than 1, so a longer one becomes full tilt that way (the joystick reads the first
+    /// L_X and L_Y).
+    /// </summary>
+    void ClampStick()
+    {
+        int ix = output.FindIndex(d => d.button_or_axis.Equals("L_X"));
+        int iy = output.FindIndex(d => d.button_or_axis.Equals("L_Y"));
+        Vector2 stick = new Vector2(ix < 0 ? 0f : output[ix].value, iy < 0 ? 0f : output[iy].value);
+        if (stick.magnitude <= 1f)
+        {
+            return;
+        }
+        stick.Normalize();
+        output = new List<AI_ControlsDesire>(output);
+        if (ix >= 0)
+        {
+            output[ix] = new AI_ControlsDesire("L_X", stick.x);
+        }
+        if (iy >= 0)
+        {
+            output[iy] = new AI_ControlsDesire("L_Y", stick.y);
+        }
+    }
+
+    static bool OnStage(Fighter f)
+    {
+        return f.Grounded() || f.CheckGround(false, 0f);
+    }
+
     Fighter NearestTarget()
     {
         Fighter nearest = null;
@@ -82,7 +162,7 @@ public class ModularAI
         for (int i = 0; i < Fighter.ALL_FIGHTERS.Count; i++)
         {
             Fighter f = Fighter.ALL_FIGHTERS[i];
-            if (f == null || f == parent || f.Dead())
+            if (f == null || f == parent || f.Dead() || !f.gameObject.activeInHierarchy)
             {
                 continue;
             }
@@ -193,9 +273,9 @@ public class ModularAI
     }
 
     /// <summary>
-    /// Plain movement: walk toward the target but not off the stage, get up when knocked down, jump
-    /// to a target well above (held while rising, midair jump when falling short), hold down to drop
-    /// through a platform to a target below.
+    /// Plain movement: walk toward the target, to about a body's width from it, but not off the
+    /// stage, get up when knocked down, jump to a target well above (held while rising, midair jump
+    /// when falling short), hold down to drop through a platform to a target below.
     /// </summary>
     List<AI_ControlsDesire> Approach(Fighter target)
     {
@@ -206,9 +286,18 @@ public class ModularAI
         }
         Vector2 to = target.transform.position - parent.transform.position;
         float x = 0f;
-        if (Mathf.Abs(to.x) > 0.5f)
+        // It keeps about a body's width from the target, not inside it, where a shot would start
+        // beyond it: standing closer than a unit, it steps back.
+        if (Mathf.Abs(to.x) > 1.5f)
         {
             x = Mathf.Sign(to.x);
+        }
+        else if (Mathf.Abs(to.x) < 1f && parent.Grounded())
+        {
+            x = -Mathf.Sign(to.x);
+        }
+        if (x != 0f)
+        {
             // No ground that way: standing, the fighter stops at the edge; in the air, it heads
             // back over the stage.
             if (!parent.CheckGround(x < 0f, 1.5f))

@@ -254,4 +254,28 @@ public class CpuAndInputTests : Host
         Assert.Equal(-1, JoystickManager.ConnectRemote(9, "xbox", -1));
         Assert.Equal(4, JoystickManager.NumPlayers());
     }
+
+    [Theory]
+    [InlineData("crab")]
+    [InlineData("f22")]
+    [InlineData("jitsugyoka")]
+    [InlineData("omen")]
+    [InlineData("poopy")]
+    [InlineData("volleybrawler")]
+    public void BasicCpuOfEachFighterDoesDamageWithoutLosingALife(string fighter)
+    {
+        Fighter[] f = CpuMatch("basic", "musicboy", "musicboy", fighter);
+        // Player 1 leaves: the CPU faces player 2 standing, and Poopy's leash, tied to the first
+        // other fighter, holds nothing.
+        f[0].transform.position = new Vector3(-30f, 30f, 0f);
+        f[0].gameObject.SetActive(false);
+        float dealt = 0f;
+        for (float t = 0f; t < 10f; t += Engine.frameLength)
+        {
+            Engine.Frame();
+            dealt = Mathf.Max(dealt, f[1].damage);
+        }
+        Assert.True(dealt > 0f);
+        Assert.Equal(CharSelect.stocks, FFF.lives[3]);
+    }
 }
