@@ -37,6 +37,7 @@ public class MatchTests : Host
         Engine.Run(0.5f);
         Assert.Equal("12%", Bar(2).text.text);
         Assert.Equal("12%", Bar(2).text.transform.Find("Outline").GetComponent<Text>().text);
+        Assert.Equal(CharacterColors.GetColor(2), Bar(2).text.transform.Find("Outline").GetComponent<Text>().color);
         float before = Find<MainCameraPivot>().transform.position.x;
         Hold("d", 1f);
         Assert.True(Find<MainCameraPivot>().transform.position.x > before + 1f);
@@ -127,11 +128,13 @@ public class MatchTests : Host
         Input.Press("left ctrl");
         Engine.Run(1f);
         Assert.True(f.shielding);
+        Assert.True(f.statusDrawer.GetComponent<SpriteRenderer>().enabled);
         float held = f.shieldAmount;
         Assert.True(held < 0.8f);
         Input.Release("left ctrl");
         Engine.Run(0.5f);
         Assert.False(f.shielding);
+        Assert.False(f.statusDrawer.GetComponent<SpriteRenderer>().enabled);
         Assert.True(f.shieldAmount > held);
 
         Input.Press("left ctrl");
