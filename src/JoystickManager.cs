@@ -134,10 +134,6 @@ public static class JoystickManager
                 return new Joystick_N64(id);
             case "switchpro":
                 return new Joystick_SwitchPro(id);
-            case "cpu":
-                return new Joystick_CPU(id);
-            case "remote":
-                return new Joystick_Remote(id);
         }
         return null;
     }

@@ -69,7 +69,7 @@ public class NetConsolePropsTests : Host
     }
 
     [Fact]
-    public void J26_MusicFallsSilentAndTheBackgroundWebWobbleSpinAndHopMove()
+    public void J26_MusicFallsSilentPropsMoveAnimateAndTakeTheFighterColour()
     {
         AudioSource[] music = new AudioSource[2];
         for (int i = 0; i < 2; i++)
@@ -134,11 +134,7 @@ public class NetConsolePropsTests : Host
 
         RunUntil(() => (far = Mathf.Max(far, (web.transform.position - new Vector3(2f, 5f, 0f)).magnitude)) > 1f, 4f);
         RunUntil(() => (web.transform.position - new Vector3(2f, 5f, 0f)).magnitude < 0.01f, 0.5f);
-    }
 
-    [Fact]
-    public void J26_FrameAnimationScaleDetailDestroyOnDisableAndFighterColour()
-    {
         Fighter f = Match("musicboy", "musicboy")[1];
         GameObject hit = FTools.Create("Effects/SmallHit");
         List<string> shown = new List<string>();
