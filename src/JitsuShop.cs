@@ -74,7 +74,7 @@ public class JitsuShop : MonoBehaviour
 
     /// <summary>
     /// The bought code replaces the equipped one of its type, since Jitsugyoka reads only the
-    /// first entry of each type; the lower tiers of that type count as owned from then on.
+    /// first entry of each type.
     /// </summary>
     void Buy(Item item)
     {
@@ -84,13 +84,7 @@ public class JitsuShop : MonoBehaviour
             return;
         }
         string type = item.code.Substring(0, 3);
-        for (int i = 0; i < items.Count; i++)
-        {
-            if (items[i].code.StartsWith(type) && string.CompareOrdinal(items[i].code, item.code) <= 0)
-            {
-                items[i].unlocked = true;
-            }
-        }
+        item.unlocked = true;
         jitsu.equipment.RemoveAll(e => e.Contains(type));
         jitsu.equipment.Add(item.code);
         FTools.PlaySound("equip", 0.4f);

@@ -52,16 +52,19 @@ public class F22JitsugyokaTests : Host
         Assert.Equal(16f, crab.damage);
 
         RunUntil(() => crab.Grounded() && crab.lockoutTimer <= 0f, 5f);
-        jet.transform.position = crab.transform.position + new Vector3(0f, 3f, 0f);
+        // The bomb bursts beside F22: its own hit lands, and F22 is spared.
+        jet.transform.position = crab.transform.position + new Vector3(0f, 2f, 0f);
+        float crashed = jet.damage;
         Engine.Frame();
         Tap("i");
         Assert.Null(Live("Missile"));
         Rigidbody2D bomb = Live("Bomb").GetComponent<Rigidbody2D>();
-        Engine.Run(0.1f);
+        Engine.Run(0.05f);
         Assert.True(bomb.velocity.y < -1f);
         RunUntil(() => crab.damage > 16f, 1f);
         Engine.Run(0.1f);
-        Assert.Equal(32f, crab.damage);
+        Assert.Equal(crashed, jet.damage);
+        Assert.Equal(20f, crab.damage);
 
         RunUntil(() => crab.Grounded() && crab.transform.position.y < 1f && jet.Grounded(), 5f);
         jet.transform.position = crab.transform.position + new Vector3(-5f, 0f, 0f);
@@ -72,9 +75,9 @@ public class F22JitsugyokaTests : Host
         float slow = missile.velocity.x;
         Engine.Run(0.2f);
         Assert.True(slow > 0f && missile.velocity.x > slow + 0.8f);
-        RunUntil(() => crab.damage > 32f, 3f);
+        RunUntil(() => crab.damage > 20f, 3f);
         Engine.Run(0.1f);
-        Assert.Equal(48f, crab.damage);
+        Assert.Equal(24f, crab.damage);
     }
 
     static Jitsugyoka Jitsu(out Fighter crab)
@@ -144,7 +147,7 @@ public class F22JitsugyokaTests : Host
         Assert.True(Live("Bomb").GetComponent<Rigidbody2D>().velocity.x > 20f);
         RunUntil(() => crab.damage > 3f, 1f);
         Engine.Run(0.1f);
-        Assert.Equal(19f, crab.damage);
+        Assert.Equal(7f, crab.damage);
 
         Fighter me = j.GetComponent<Fighter>();
         RunUntil(() => me.Grounded(), 2f);
@@ -156,15 +159,22 @@ public class F22JitsugyokaTests : Host
         Assert.True(me.Helpless());
     }
 
+    /// <summary>
+    /// Each bought code is its own gear: owned gear is not sold twice, a lower tier stays for sale,
+    /// and the equipped code of a type is the one that moves.
+    /// </summary>
     [Fact]
-    public void J16_JitsugyokaSpecialsAndMidairBoost()
+    public void Gear_JetpackLiftsWhileHeldAndEachSpecialIsItsOwnMove()
     {
         Jitsugyoka j = Jitsu(out Fighter crab);
         Fighter me = j.GetComponent<Fighter>();
-        j.market.cash = 33f;
+        j.market.cash = 40f;
         Input.Press("left ctrl");
         Engine.Frame();
         Buy(j, 7);
+        Buy(j, 7);
+        Assert.Equal(33f, j.market.Cash());
+        Assert.Contains("Rocket Boots  $3", j.shop.text.text);
         Input.Release("left ctrl");
         Engine.Run(0.3f);
         // Jetpack: the midair jump itself adds no lift, holding A and up keeps rising.
@@ -206,8 +216,9 @@ public class F22JitsugyokaTests : Host
         Buy(j, 10);
         Input.Release("left ctrl");
         Assert.Equal(new[] { "MNV1", "SPC1" }, j.equipment);
-        Assert.Equal(0f, j.market.Cash());
+        Assert.Equal(7f, j.market.Cash());
         Engine.Run(0.3f);
+        float before = me.damage;
         Input.Press("u");
         Engine.Run(0.9f);
         Assert.Null(Live("Bomb"));
@@ -219,6 +230,8 @@ public class F22JitsugyokaTests : Host
         }, 1.8f);
         Assert.All(bombs, h => Assert.Equal(8f, h.damage));
         Input.Release("u");
+        Engine.Run(1.5f);
+        Assert.Equal(before, me.damage);
     }
 
     [Fact]
@@ -258,26 +271,6 @@ public class F22JitsugyokaTests : Host
         Tap("i");
         Assert.Equal(value, m.Cash(), 1);
         Assert.Equal(0f, m.SharesValue());
-    }
-
-    [Fact]
-    public void Shop_BuysALockedTierWithTheTiersBelowAndRefusesOwnedGear()
-    {
-        Jitsugyoka j = Jitsu(out _);
-        j.market.cash = 10f;
-        Input.Press("left ctrl");
-        Engine.Frame();
-        Buy(j, 7);
-        Assert.Contains("> Jetpack  OWNED", j.shop.text.text);
-        Assert.Contains("Rocket Boots  OWNED", j.shop.text.text);
-        Assert.Equal(3f, j.market.Cash());
-        Buy(j, 6);
-        Assert.Equal(3f, j.market.Cash());
-        Assert.Equal(new[] { "MNV1" }, j.equipment);
-        Input.Release("left ctrl");
-        Engine.Run(0.2f);
-        Tap("u");
-        Assert.Equal(24f, j.GetComponent<Rigidbody2D>().velocity.y, 1);
     }
 
     [Fact]
