@@ -10,6 +10,8 @@ public class QuitGameButton : MonoBehaviour
         if(LoadingScreen.StillLoading() == false)
         {
             LoadingScreen.LoadScene("Title");
+            // The load destroys this scene's objects; the root is kept so the wait runs on.
+            DontDestroyOnLoad(transform.root.gameObject);
             StartCoroutine(Rtn());
         }
     }

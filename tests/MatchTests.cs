@@ -263,9 +263,9 @@ public class MatchTests : Host
         Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
         Assert.Equal(1f, Time.timeScale);
 
-        GameObject menu = new GameObject("Pause Menu");
-        Object.DontDestroyOnLoad(menu);
-        menu.AddComponent<QuitGameButton>().QuitGame();
+        GameObject button = new GameObject("Quit Game");
+        button.transform.SetParent(new GameObject("Pause Menu").transform);
+        button.AddComponent<QuitGameButton>().QuitGame();
         Engine.Run(0.2f);
         Assert.True(Application.quitRequested);
 
