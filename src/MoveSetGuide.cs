@@ -69,6 +69,7 @@ public class MoveSetGuide : MonoBehaviour {
 			moveset_holder.SetActive (false);
 			StartCoroutine ( Rtn (player) );
 		} else {
+			index = System.Array.IndexOf (fighters, fightername);
 			full_controls_help_holder.SetActive (false);
 			moveset_holder.SetActive (true);
 

@@ -176,11 +176,14 @@ public class CharacterSelectTests : SelectHost
         Engine.Run(0.3f);
         Assert.True(guide.transform.localScale.x > 0.9f);
 
+        // Paging runs on from the fighter shown: crab, f22, back to crab, then the controls.
         Hold("d", 0.1f);
-        Engine.Frame();
+        Engine.Run(0.2f);
         Assert.True(guide.Active());
-        Assert.Equal(Scenes.Fighters[0].ToUpper(), guide.name.text);
+        Assert.Equal(Scenes.Fighters[1].ToUpper(), guide.name.text);
         Hold("a", 0.1f);
+        Engine.Run(0.2f);
+        Assert.Equal(Scenes.Fighters[0].ToUpper(), guide.name.text);
         Hold("a", 0.1f);
         Assert.True(guide.full_controls_help_holder.activeSelf);
         Tap("space");
