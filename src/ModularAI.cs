@@ -6,7 +6,8 @@ using UnityEngine;
 /// plays. The target is the nearest other living fighter. Hanging on a ledge it jumps up; off the
 /// stage (no ground below, or below the nearest stage node) it recovers first: midair jump, then
 /// up-special (Y) once, drifting toward the nearest stage node. Otherwise, against a target on the
-/// stage, the first understanding, in the order added, that wants anything decides; with none the
+/// stage, the first understanding, in the order added, that wants anything decides (a button it
+/// holds while no move runs is let go for a frame, so it can press again); with none the
 /// fighter walks to about a body's width from the target, jumps to a higher one and drops to a
 /// lower one, without walking off the stage. The stick it gives reaches no farther than 1.
 /// </summary>
@@ -69,6 +70,12 @@ public class ModularAI
                 List<AI_ControlsDesire> desires = understandings[i].Output(parent, target);
                 if (desires.Count > 0)
                 {
+                    // A button still down from the last frame while no move runs was refused: it
+                    // is let go for this frame, so the next press registers.
+                    if (!parent.UsingAbility())
+                    {
+                        desires.RemoveAll(d => !d.button_or_axis.StartsWith("L_") && Controls.ButtonHold(d.button_or_axis, parent.player));
+                    }
                     output = desires;
                     return;
                 }

@@ -255,6 +255,18 @@ public class CpuAndInputTests : Host
         Assert.Equal(4, JoystickManager.NumPlayers());
     }
 
+    [Fact]
+    public void ACpuLetsGoOfARefusedPressAndPressesAgain()
+    {
+        Fighter[] f = CpuMatch("basic", "musicboy", "musicboy", "poopy");
+        Poopy poopy = f[2].GetComponent<Poopy>();
+        f[0].gameObject.SetActive(false);
+        // B, its toy throw, waits out a cooldown while the CPU asks for it.
+        poopy.ApplyAllCooldowns(0.5f);
+        RunUntil(() => Controls.ButtonHold("B", 3), 1f);
+        RunUntil(() => poopy.Toy() != null, 1.5f);
+    }
+
     [Theory]
     [InlineData("crab")]
     [InlineData("f22")]
