@@ -74,7 +74,8 @@ public class ModularAI
                     // is let go for this frame, so the next press registers.
                     if (!parent.UsingAbility())
                     {
-                        desires.RemoveAll(d => !d.button_or_axis.StartsWith("L_") && Controls.ButtonHold(d.button_or_axis, parent.player));
+                        desires.RemoveAll(d => !d.button_or_axis.StartsWith("L_")
+                            && Controls.ButtonHold(d.button_or_axis, parent.player));
                     }
                     output = desires;
                     return;
