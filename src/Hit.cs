@@ -257,16 +257,20 @@ public class Hit : MonoBehaviour
 
     void Update()
     {
-        // When the timer runs out, destroyed is set and onDestroy fires again on every frame after
-        // that.
+        // When the timer runs out, destroyed is set, onDestroy fires once and, with
+        // destroyObject, the hitbox is removed.
         timer -= Time.deltaTime;
 
-        if (timer <= 0f)
+        if (timer <= 0f && !destroyed)
         {
             destroyed = true;
             if(onDestroy != null)
             {
                 onDestroy.Invoke();
+            }
+            if (destroyObject)
+            {
+                Destroy(gameObject);
             }
         }
     }
@@ -290,13 +294,13 @@ public class Hit : MonoBehaviour
 
         if (parent != null)
         {
-            // Touching the parent notifies its MoveSet, but this does not return, so the checks
-            // below still run.
+            // Touching the parent notifies its MoveSet once and ends here.
             if(col.gameObject.GetComponent<Fighter>() == parent)
             {
                 if(!hurtParent)
                 {
                     col.gameObject.GetComponent<MoveSet>().FriendlyTouch(this);
+                    return;
                 }
             }
         }

@@ -216,8 +216,14 @@ public class MatchTests : Host
 
         boy.Spawn();
         Hit.CreateHitbox(f[0], boy.transform.position, 10f);
+        // Its stay time over, a hitbox that hit nothing ends once and is removed.
+        h = Hit.CreateHitbox(f[0], new Vector2(0f, 30f), 10f);
+        int ends = 0;
+        h.onDestroy.AddListener(() => ends++);
         Engine.Run(0.2f);
         Assert.Equal(0f, boy.damage);
+        Assert.Equal(1, ends);
+        Assert.True(h == null);
     }
 
     [Fact]
