@@ -76,9 +76,13 @@ public class Fighter : MonoBehaviour, CanHit
     }
     void Awake()
     {
-        // Every Awake replaces the shared list, so fighters registered earlier in Start are lost
-        // if another fighter wakes later.
-        ALL_FIGHTERS = new List<Fighter>();
+        // The shared list is made once; fighters destroyed since (an earlier match) are dropped, so
+        // fighters registered earlier in Start are kept when another fighter wakes later.
+        if (ALL_FIGHTERS == null)
+        {
+            ALL_FIGHTERS = new List<Fighter>();
+        }
+        ALL_FIGHTERS.RemoveAll(f => f == null);
         rig = GetComponent<Rigidbody2D>();
         sr = GetComponentInChildren<SpriteRenderer>();
         // Offset from the transform to the bottom of the collider, with no horizontal offset,
@@ -303,7 +307,10 @@ public class Fighter : MonoBehaviour, CanHit
         // position is recorded.
         if (currentState == State.Grounded)
         {
-            power_shield_t = 0f;
+            if (!shielding)
+            {
+                power_shield_t = 0f;
+            }
             if (current_ground != prev_ground)
             {
                 prev_ground = current_ground;
@@ -593,8 +600,8 @@ public class Fighter : MonoBehaviour, CanHit
 
     public void ResetGravityScale()
     {
-        // The gravity stat is multiplied in twice here: a gravity of 2 gives a scale of 4.
-        rig.gravityScale = stats.gravity * 1f * stats.gravity;
+        // The normal scale, as the default state sets it each frame.
+        rig.gravityScale = stats.gravity * 1f;
     }
 
 
@@ -937,7 +944,7 @@ public class Fighter : MonoBehaviour, CanHit
             GROUND_BELOW = false;
             // A midair jump blends stick input with the current horizontal speed and uses up the
             // one extra jump. A multiplier of 0 adds no vertical boost.
-            if (currentState != State.Grounded && currentState != State.LedgeGrab)
+            if (currentState != State.Grounded && currentState != State.Down && currentState != State.LedgeGrab)
             {
                 float x = Controls.LStick(player).x * stats.aerialDash * 1f;
                 lastGroundVelocity = (x + rig.velocity.x) * 0.5f;
@@ -1143,9 +1150,9 @@ public class Fighter : MonoBehaviour, CanHit
             FTools.PlaySound("shield0");
             FTools.PlaySound("absorb");
 
-            // power_shield_t is never negative after a ground or air shield starts, so every
-            // shielded hit that reaches here takes the first branch. That branch also refills the
-            // shield to full.
+            // A hit within the first 0.3 s of a ground shield (or during an air shield, which ends
+            // when power_shield_t runs out) is power-shielded: a hard deflect that also refills the
+            // shield to full. Later hits on a held ground shield are deflected weakly.
             if (power_shield_t >= 0f)
             {
                 h.ShieldDeflect(false, this);

@@ -56,6 +56,11 @@ public class MatchRuleTests : Host
         Fighter[] f = Match("musicboy", "musicboy");
         Input.Press("right ctrl");
         Engine.Run(0.1f);
+        // A hit in the first 0.3 s of a ground shield is power-shielded: the shield refills.
+        Hit.CreateHitbox(f[0], f[1].transform.position, 10f);
+        Engine.Run(0.05f);
+        Assert.InRange(f[1].shieldAmount, 0.98f, 1f);
+        Engine.Run(0.3f);
         float before = f[1].shieldAmount;
         Hit.CreateHitbox(f[0], f[1].transform.position, 10f);
         Engine.Run(0.05f);
@@ -100,13 +105,27 @@ public class MatchRuleTests : Host
     public void ShieldsPushMeleeBackAndTurnProjectiles()
     {
         Fighter[] f = Match("musicboy", "musicboy");
-        f[0].transform.position = f[1].transform.position + new Vector3(-0.9f, 0f, 0f);
+        Vector3 beside = f[1].transform.position + new Vector3(-0.9f, 0f, 0f);
+        f[0].transform.position = beside;
         Input.Press("right ctrl");
         Engine.Run(0.1f);
+        // A power shield turns the swing back on the attacker.
         Hit melee = Hit.CreateHitbox(f[0], f[1].transform.position + new Vector3(-0.6f, 0f, 0f), 10f);
         melee.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1f);
         Engine.Run(0.05f);
         Assert.Equal(0f, f[1].damage);
+        float turned = f[0].damage;
+        Assert.True(turned > 0f);
+
+        // A shield held longer only pushes the attacker back.
+        Engine.Run(0.3f);
+        f[0].transform.position = beside;
+        f[0].Rig().velocity = Vector2.zero;
+        melee = Hit.CreateHitbox(f[0], f[1].transform.position + new Vector3(-0.6f, 0f, 0f), 10f);
+        melee.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1f);
+        Engine.Run(0.05f);
+        Assert.Equal(0f, f[1].damage);
+        Assert.Equal(turned, f[0].damage);
         Assert.True(f[0].Rig().velocity.x < -10f);
 
         f[0].transform.position = new Vector3(-8f, 0.8f, 0f);
