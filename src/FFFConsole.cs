@@ -48,7 +48,21 @@ public class FFFConsole : MonoBehaviour {
 				t += "_";
 			}
 			text.text = t + "\n" + text.text;
-			typed += Input.inputString;
+			// Backspace deletes the last character; Return sends the line to the log and clears it.
+			foreach (char c in Input.inputString) {
+				if (c == '\b') {
+					if (typed.Length > 0) {
+						typed = typed.Substring(0, typed.Length - 1);
+					}
+				}
+				else if (c == '\n' || c == '\r') {
+					Log(typed);
+					typed = string.Empty;
+				}
+				else {
+					typed += c;
+				}
+			}
 			if (Input.GetKeyDown("escape")) {
 				typing = false;
 			}

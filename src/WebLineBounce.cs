@@ -24,7 +24,7 @@ public class WebLineBounce : MonoBehaviour
             {
                 yield return 1;
                 mag -= Time.deltaTime * 10f;
-                transform.position = home + transform.up * Mathf.Sin(Time.timeSinceLevelLoad * 200f) * mag;
+                transform.position = home + transform.up * Mathf.Sin(Time.timeSinceLevelLoad * 200f) * Mathf.Max(mag, 0f);
             }
         }
     }

@@ -66,6 +66,16 @@ public class NetConsolePropsTests : Host
         Tap("`");
         Assert.StartsWith("kick", text.text);
         Assert.DoesNotContain("P1 joined", text.text);
+
+        // Backspace deletes; Return sends the line to the log and clears it.
+        Input.SetInputString("s\b\b");
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal("kic\n", text.text.Replace("_", ""));
+        Input.SetInputString("\r");
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal("\nkic\n", text.text.Replace("_", ""));
     }
 
     [Fact]
@@ -132,8 +142,13 @@ public class NetConsolePropsTests : Host
         Engine.Run(0.5f);
         Assert.Equal(held, spin.transform.rotation);
 
+        // At 45 frames a second the shake's last step overshoots zero; the line still comes home.
+        Engine.frameLength = 1f / 45f;
         RunUntil(() => (far = Mathf.Max(far, (web.transform.position - new Vector3(2f, 5f, 0f)).magnitude)) > 1f, 4f);
         RunUntil(() => (web.transform.position - new Vector3(2f, 5f, 0f)).magnitude < 0.01f, 0.5f);
+        Engine.Run(0.4f);
+        Assert.Equal(new Vector3(2f, 5f, 0f), web.transform.position);
+        Engine.frameLength = 1f / 60f;
 
         Fighter f = Match("musicboy", "musicboy")[1];
         GameObject hit = FTools.Create("Effects/SmallHit");
