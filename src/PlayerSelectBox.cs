@@ -87,9 +87,9 @@ public class PlayerSelectBox : MonoBehaviour
                 prevConnected = true;
                 if (JoystickManager.PlayerIsCPU(playerNum))
                 {
-                    // Reseeding from the current millisecond gives 0 to 999 seeds, so CPU slots
-                    // reseeded in the same millisecond pick the same random character.
-                    Random.InitState(System.DateTime.Now.Millisecond);
+                    // Reseeded from the clock's ticks and the player number, so CPU slots that
+                    // connect in the same frame still pick independently.
+                    Random.InitState((int)System.DateTime.Now.Ticks + playerNum);
                     charImage.transform.localPosition = new Vector3(Screen.width, 0, 0);
                     CharSelectBox rando = CharSelectBox.allChars[Random.Range(0, CharSelectBox.allChars.Count)];
                     // A preset name for this player overrides the random pick; the length check

@@ -136,6 +136,18 @@ public class CharacterSelectTests : SelectHost
         Assert.Equal("backforth", ((Joystick_CPU)JoystickManager.GetPlayerJoystick(2)).cpu_type);
         Tap("space");
         Assert.Equal("basic", ((Joystick_CPU)JoystickManager.GetPlayerJoystick(2)).cpu_type);
+
+        // CPUs that connect in the same frame pick independently of each other.
+        bool differ = false;
+        for (int i = 0; i < 8 && !differ; i++)
+        {
+            Engine.LoadScene(Scenes.CharacterSelect);
+            JoystickManager.AddCPU("basic");
+            JoystickManager.AddCPU("basic");
+            Engine.Frame();
+            differ = BoxOf(1).charString != BoxOf(2).charString;
+        }
+        Assert.True(differ);
     }
 
     [Fact]
