@@ -60,7 +60,7 @@ public class VolleyballSprite : MonoBehaviour
             // Reflects the velocity across the line to the struck collider: the component along
             // that line is removed twice, then the whole is cut to a fifth, so a hit turns the
             // ball back sharply and slows it.
-            Vector2 pr = rv * Mathf.Abs(Vector2.Dot(rv.normalized, fdir.normalized));
+            Vector2 pr = fdir * Vector2.Dot(rv, fdir);
             rv -= pr;
             rv -= pr;
             rv *= 0.2f;

@@ -258,6 +258,16 @@ public class OmenPoopyVolleyTests : Host
         Stick("");
         Assert.True(f[1].damage > hurt + 10f);
         Assert.True(f[1].Flailing());
+
+        // A ball that strikes at an angle is reflected across the line to what it struck.
+        RunUntil(() => vb.hasBall && f[1].Grounded() && f[1].lockoutTimer <= 0f, 8f);
+        Tap("i");
+        ball = Ball();
+        ball.position = f[1].Rig().position + new Vector2(-1.2f, 0f);
+        ball.velocity = new Vector2(10f, 10f);
+        hurt = f[1].damage;
+        RunUntil(() => f[1].damage > hurt, 0.2f);
+        Assert.True(ball.velocity.x < 0f && ball.velocity.y > 0f, ball.velocity.ToString());
     }
 
     [Fact]
@@ -265,6 +275,8 @@ public class OmenPoopyVolleyTests : Host
     {
         Fighter[] f = Match("volleybrawler", "crab");
         Volleybrawler vb = f[0].GetComponent<Volleybrawler>();
+        // The four seconds count from the throw, however long the ball was held.
+        Engine.Run(4.5f);
         Stick("w");
         Tap("i");
         Stick("");
