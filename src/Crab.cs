@@ -470,7 +470,7 @@ public class Crab : MoveSet{
                 t -= Time.deltaTime;
                 if (t <= 0f) {
                     stick = Controls.LStick(player);
-                    DoBubble(Vector2.up, false);
+                    DoBubble(stick, false);
                     t += 0.12f;
                 }
 

@@ -47,10 +47,10 @@ public class JoystickSwitch : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+        Refresh();
         if (!active)
         {
             base_joystick_button.enabled = false;
-            Refresh();
             return;
         }
         else

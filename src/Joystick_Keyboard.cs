@@ -147,7 +147,7 @@ public class Joystick_Keyboard : Joystick {
     }
 
     /// <summary>
-    /// Only L_X and L_Y are mapped; any other axis leaves both keys empty.
+    /// Only L_X and L_Y are mapped; any other axis leaves both keys empty and gives 0.
     /// </summary>
     protected override float _Axis(string axis) {
         string pos = string.Empty;
@@ -171,7 +171,7 @@ public class Joystick_Keyboard : Joystick {
         }
         else
         {
-            p = Input.GetKey(pos);
+            p = pos.Length > 0 && Input.GetKey(pos);
         }
         if (neg.Contains("kp"))
         {
@@ -179,7 +179,7 @@ public class Joystick_Keyboard : Joystick {
         }
         else
         {
-            n = Input.GetKey(neg);
+            n = neg.Length > 0 && Input.GetKey(neg);
         }
         // Both keys held, or neither, cancel out to 0.
         if (p == n) return 0;

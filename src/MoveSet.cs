@@ -138,6 +138,7 @@ public class MoveSet : MonoBehaviour {
 		fighter = GetComponent<Fighter> ();
 	}
 	void Start () {
+		player = fighter.player;
 		sr = fighter.Sprite ();
 		rig = GetComponent<Rigidbody2D> ();
 		anim = sr.GetComponent<AnimSet> ();
@@ -207,7 +208,7 @@ public class MoveSet : MonoBehaviour {
 			return;
 		}
 
-		if (Controls.ButtonDown("X", player)) {
+		if (Xt <= 0 && Controls.ButtonDown("X", player)) {
 
 			if (Xt > 0) {
 				return;

@@ -96,7 +96,7 @@ public class MoveSetGuide : MonoBehaviour {
 					}
 				}
 				int index = 0;
-				for (int i = loop; i < moves.Count; i++) {
+				for (int i = loop; i < moves.Count + loop; i++) {
 					if (i >= lines.Length) {
 						continue;
 					}

@@ -148,7 +148,7 @@ public class NetPlayer : NetworkBehaviour {
     }
 
     private void DoSyncCharSelect(SyncCharSelect scs, bool host) {
-        if (FFF.charNames == null || FFF.charNames.Length <= 5) {
+        if (FFF.charNames == null || FFF.charNames.Length < 5) {
             FFF.charNames = new string[5];
         }
         if (scs == null || scs.joystickTypes == null || scs.joystickNids == null) {

@@ -38,7 +38,7 @@ public class OmenLaser : MonoBehaviour
         else
         {
             Vector3 frwd = transform.forward.normalized;
-            frwd *= 20;
+            frwd *= range;
             float z_abs = Mathf.Abs(frwd.z);
             // Beams pointing steeply in z are shortened so their 2D reach matches the depth at
             // which OmenShot stops colliding: the z part ends up exactly Z_THRESHOLD (3).

@@ -15,15 +15,12 @@ public class Shover : MonoBehaviour
     {
 		if(currentlyShoving != null)
         {
-            // Push falls off as 2 divided by the x gap, capped at 10; only the positive cap
-            // applies, so with the target on the left the push can grow without limit as the gap
-            // nears zero.
+            // Push falls off as 2 divided by the x gap, capped at 10 either way.
             float dif = currentlyShoving.transform.position.x - parent.transform.position.x;
             if(dif != 0)
             {
                 float force = 2 / dif;
-                if (force > 10)
-                    force = 10;
+                force = Mathf.Clamp(force, -10f, 10f);
                 currentlyShoving.shove += new Vector2(force * Time.deltaTime,0);
             }
         }
@@ -35,8 +32,14 @@ public class Shover : MonoBehaviour
         if(f != null)
             if(f != parent)
             {
-                // Keeps the last overlapping fighter and is never cleared when it leaves.
+                // Keeps the last overlapping fighter until it leaves.
                 currentlyShoving = f;
             }
+    }
+
+    private void OnTriggerExit2D(Collider2D col)
+    {
+        if (col.transform.root.GetComponent<Fighter>() == currentlyShoving)
+            currentlyShoving = null;
     }
 }
