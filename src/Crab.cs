@@ -326,7 +326,7 @@ public class Crab : MoveSet{
             offset += new Vector3(0f, -0.7f, 0f);
         }
         c.transform.position = base.transform.position + offset;
-        c.velocity = (Vector2)(UnityEngine.Random.insideUnitCircle * 2);
+        c.velocity = UnityEngine.Random.insideUnitCircle * 2;
 
 		// Bends the direction upward while keeping length 1; e.g. (1,0) becomes about (0.84,0.55).
 		if (stick.magnitude == 0f) {

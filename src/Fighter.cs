@@ -1383,7 +1383,7 @@ public class Fighter : MonoBehaviour, CanHit
             res += col.contacts[i].normal;
             times += 1;
         }
-        res /= (float)times;
+        res /= times;
         return res;
     }
 

@@ -357,7 +357,7 @@ public class Hit : MonoBehaviour
         {
             // The parent is a valid target only while hurtParent is set, as after a projectile
             // deflect.
-            if(hitCatcher != (CanHit)parent || hurtParent)
+            if(hitCatcher != parent || hurtParent)
             {
                 // With canHitMultipleTimes a recorded target can be queued again here, but
                 // FixedUpdate still skips anything already recorded.

@@ -58,8 +58,6 @@ public class JailLogo : MonoBehaviour
         // Total shake budget in seconds, including the 0.07 s pause below.
         float t = 0.65f;
 
-        GameObject g = logoObject;
-
         foreach(ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
         {
             var mm = p.main;

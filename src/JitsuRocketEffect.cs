@@ -14,9 +14,7 @@ public class JitsuRocketEffect : MonoBehaviour {
 	{
 		if (this.active) {
 			// Sine at 200 rad/s flickers the sprite on and off about 32 times a second.
-			float f = Mathf.Sin (Time.timeSinceLevelLoad * 200f);
-			bool b = f > 0f;
-			if (b) {
+			if (Mathf.Sin (Time.timeSinceLevelLoad * 200f) > 0f) {
 				if(!this.sr.enabled){
 					this.sr.enabled = true;
 					// Length is re-randomised only as the sprite turns on, so each flicker shows a

@@ -557,7 +557,7 @@ public class Jitsugyoka : MoveSet
 			Vector2 noudir = Controls.LStick (this.player);
 			if (noudir.magnitude > 0f) {
 				noudir = noudir.normalized;
-				stick = (Vector2)Vector3.RotateTowards (stick , noudir , 0.1f, 0f);
+				stick = Vector3.RotateTowards (stick , noudir , 0.1f, 0f);
 			}
 			this.anim.SetAnimation ("shoot" , false);
 			this.shooting = 0.2f;

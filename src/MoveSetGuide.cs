@@ -86,8 +86,7 @@ public class MoveSetGuide : MonoBehaviour {
 			image.sprite = s;
 			name.text = fightername.ToUpper ();
 			if (t != null) {
-				string text = t.text;
-				string[] lines = text.Split('\n');
+				string[] lines = t.text.Split('\n');
 				int loop = 0;
 				if (lines.Length > 0) {
 					if (lines [0].Contains ("name~")) {

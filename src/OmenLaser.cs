@@ -45,8 +45,7 @@ public class OmenLaser : MonoBehaviour
             float overThreshold = z_abs - OmenShot.Z_THRESHOLD;
             if (overThreshold > 0)
             {
-                Vector3 distance = (frwd * (1 - overThreshold/z_abs));
-                frwd = distance;
+                frwd *= 1 - overThreshold/z_abs;
             }
             Zap(frwd);
         }

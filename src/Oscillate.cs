@@ -24,7 +24,7 @@ public class Oscillate : MonoBehaviour
         Slowdown(Time.deltaTime * 0.3f);
         if (!spin_paused)
         {
-            transform.Rotate((new Vector3(rotational.x, rotational.y, rotational.z)) * Time.deltaTime, Space.World);
+            transform.Rotate(rotational * Time.deltaTime, Space.World);
         }
     }
     /// <summary>

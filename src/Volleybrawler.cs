@@ -317,7 +317,7 @@ public class Volleybrawler : MoveSet
             return false;
         }
         float hitDistance = 2.7f;
-        if (Vector2.Distance((Vector2)ball.transform.position, (Vector2)transform.position) <= hitDistance)
+        if (Vector2.Distance(ball.transform.position, transform.position) <= hitDistance)
         {
             return true;
         }
