@@ -118,10 +118,10 @@ public class Crab : MoveSet{
             yield return 1;
         }
         
-        GameObject gogo = FTools.Create("Attacks/CrabSlash");
-        gogo.transform.position = this.transform.position + new Vector3(0f, 0.6f, 0f);
-        gogo.GetComponent<Hit>().parent = fighter;
-        gogo.GetComponent<Hit>().direction = Vector2.up;
+        GameObject slash = FTools.Create("Attacks/CrabSlash");
+        slash.transform.position = this.transform.position + new Vector3(0f, 0.6f, 0f);
+        slash.GetComponent<Hit>().parent = fighter;
+        slash.GetComponent<Hit>().direction = Vector2.up;
 
         FTools.PlaySound("slash0", 0.4f);
     }
@@ -139,10 +139,10 @@ public class Crab : MoveSet{
             yield return 1;
         }
 
-        GameObject gogo = FTools.Create("Attacks/CrabSlash");
-        gogo.transform.position = this.transform.position + off;
-        gogo.GetComponent<Hit>().parent = fighter;
-        gogo.GetComponent<Hit>().direction = off.normalized;
+        GameObject slash = FTools.Create("Attacks/CrabSlash");
+        slash.transform.position = this.transform.position + off;
+        slash.GetComponent<Hit>().parent = fighter;
+        slash.GetComponent<Hit>().direction = off.normalized;
 
         FTools.PlaySound("slash0", 0.4f);
     }

@@ -31,13 +31,13 @@ public class Interloper : MoveSet
         GetComponent<Collider2D>().enabled = !in_other_realm && entering == null;
 
 
-        float alph = 1f;
+        float targetAlpha = 1f;
         if(in_other_realm)
         {
-            alph = 0f;
+            targetAlpha = 0f;
         }
         // A rate of 100 per second makes the fade nearly instant.
-        fighter.Sprite().GetComponent<FighterSprite>().alpha = FTools.FloatMoveToward(fighter.Sprite().GetComponent<FighterSprite>().alpha, alph, Time.deltaTime * 100f);
+        fighter.Sprite().GetComponent<FighterSprite>().alpha = FTools.FloatMoveToward(fighter.Sprite().GetComponent<FighterSprite>().alpha, targetAlpha, Time.deltaTime * 100f);
 
 
         if(InterloperDoor.inst != null)
@@ -116,22 +116,22 @@ public class Interloper : MoveSet
 
     Vector3 FindValidDoorPosition()
     {
-        LayerMask LM = LayerMask.GetMask("Stage");
+        LayerMask stageMask = LayerMask.GetMask("Stage");
 
         for (int i = 0; i < 10; i++)
         {
             // Drops up to 10 vertical lines from y=15 down to y=-15 at random x in [-20, 20].
-            Vector2 rpos = new Vector2(UnityEngine.Random.Range(-20f, 20f), 15f);
+            Vector2 top = new Vector2(UnityEngine.Random.Range(-20f, 20f), 15f);
 
-            RaycastHit2D rh = Physics2D.Linecast(rpos, rpos + Vector2.down * 30f, LM);
+            RaycastHit2D rh = Physics2D.Linecast(top, top + Vector2.down * 30f, stageMask);
 
             if (rh.collider != null)
             {
-                Vector3 rwit = rh.point;
+                Vector3 doorPosition = rh.point;
                 // z 0.2 is a nonzero value that makes a hit distinguishable from the zero failure
                 // result.
-                rwit.z = 0.2f;
-                return rwit;
+                doorPosition.z = 0.2f;
+                return doorPosition;
             }
         }
 

@@ -398,14 +398,14 @@ public class Jitsugyoka : MoveSet
 
 	protected override void ChildFixedUpdate()
 	{
-		bool af = false;
+		bool rocketsOn = false;
 		if(this.fighter.Grounded()){
 			this.boost = 0f;
 		}
 		// Only movement tiers MNV1 and MNV2 set fly above zero, so only they allow the midair-jump
 		// boost.
 		if(fly <= 0f){
-			af = false;
+			rocketsOn = false;
 		}
 		if(this.boost > 0f && this.fly > 0f){
 			this.booster_extra += Time.deltaTime;
@@ -417,7 +417,7 @@ public class Jitsugyoka : MoveSet
 				// fly 2 gives 1.6 times gravity, and the second force damps current velocity.
 				this.rig.AddForce (Vector2.up * -Physics2D.gravity.y * (1f + Controls.LStick(this.fighter.player).y * 0.3f * this.fly));
 				this.rig.AddForce (-this.rig.velocity);
-				af = true;
+				rocketsOn = true;
 
 			}else{
 				this.boost = 0f;
@@ -425,10 +425,10 @@ public class Jitsugyoka : MoveSet
 		}
 		// Rocket sprites also show during any Y ability.
 		if(this.fighter.GetCurrentAbilityButton().Equals("Y")){
-			af = true;
+			rocketsOn = true;
 		}
 		for (int i = 0; i < this.rockets.Count; i++) {
-			this.rockets [i].active = af;
+			this.rockets [i].active = rocketsOn;
 		}
 	}
 
@@ -554,10 +554,10 @@ public class Jitsugyoka : MoveSet
 		stick = this.ForceDirection (stick);
 		while(shots > 0){
 			shots--;
-			Vector2 noudir = Controls.LStick (this.player);
-			if (noudir.magnitude > 0f) {
-				noudir = noudir.normalized;
-				stick = Vector3.RotateTowards (stick , noudir , 0.1f, 0f);
+			Vector2 liveStick = Controls.LStick (this.player);
+			if (liveStick.magnitude > 0f) {
+				liveStick = liveStick.normalized;
+				stick = Vector3.RotateTowards (stick , liveStick , 0.1f, 0f);
 			}
 			this.anim.SetAnimation ("shoot" , false);
 			this.shooting = 0.2f;
@@ -740,9 +740,9 @@ public class Jitsugyoka : MoveSet
 				float tt = 0.2f;
 				while (tt > 0f) {
 					this.rig.gravityScale = 0f;
-					Vector2 stt = Controls.LStick (this.player);
-					if (stt.magnitude > 0f) {
-						ol.transform.forward = Vector3.RotateTowards (ol.transform.forward, stt.normalized, Time.deltaTime, 0f);
+					Vector2 liveStick = Controls.LStick (this.player);
+					if (liveStick.magnitude > 0f) {
+						ol.transform.forward = Vector3.RotateTowards (ol.transform.forward, liveStick.normalized, Time.deltaTime, 0f);
 					}
 					this.rig.velocity = Vector2.MoveTowards (this.rig.velocity, Vector2.zero, Time.deltaTime * 8f);
 					tt -= Time.deltaTime;

@@ -31,13 +31,13 @@ public class Musicboy : MoveSet {
 			yield return 1;
 		}
 		int t = Tone (stick) + o;
-		double a = 1;
-		double b = 1.05946309435928;
+		double pitch = 1;
+		double semitone = 1.05946309435928;
 		for (int i = 0; i < t; i++) {
-			a *= b;
+			pitch *= semitone;
 		}
-		AudioSource s3 = FTools.PlaySound ("tone2", 0.4f);
-		s3.pitch = (float)a;
+		AudioSource aud = FTools.PlaySound ("tone2", 0.4f);
+		aud.pitch = (float)pitch;
 	}
 
 	private int Tone(Vector2 stick){

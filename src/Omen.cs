@@ -22,8 +22,7 @@ public class Omen : MoveSet
     public Vector3 warp_from = Vector3.zero;
     public Vector3 warp_to = Vector3.zero;
     /// <summary>
-    /// Init runs before ChildReset and ChildUpdate, so om must be found here; those methods then
-    /// shadow it with a local Oscillate.
+    /// Init runs before ChildReset and ChildUpdate, so om must be found here.
     /// </summary>
     protected override void Init()
     {
@@ -55,10 +54,10 @@ public class Omen : MoveSet
     }
     protected override void ChildReset()
     {
-        var om = model.GetComponent<Oscillate>();
-        om.enabled = true;
+        var os = model.GetComponent<Oscillate>();
+        os.enabled = true;
         spin_paused = false;
-        om.Slowdown(100);
+        os.Slowdown(100);
         InitParticles();
         p_sparkle.Stop();
         p_spark.Stop();
@@ -69,8 +68,8 @@ public class Omen : MoveSet
     /// </summary>
     protected override void ChildUpdate()
     {
-        var om = model.GetComponent<Oscillate>();
-        om.spin_paused = spin_paused;
+        var os = model.GetComponent<Oscillate>();
+        os.spin_paused = spin_paused;
 
         if (fighter.Flailing() || fighter.lockoutTimer > 0)
         {
@@ -81,17 +80,17 @@ public class Omen : MoveSet
                 // Example: lockoutTimer 0.5 and speed 2 give a target of 120 + 100 + 100 = 320
                 // deg/s spread across the three axes.
                 Vector3 desSpeed = flailingDirection * (120 + fighter.lockoutTimer * 200 + rig.velocity.magnitude * 50);
-                if (Mathf.Abs(om.xr) < Mathf.Abs(desSpeed.x))
+                if (Mathf.Abs(os.xr) < Mathf.Abs(desSpeed.x))
                 {
-                    om.xr = desSpeed.x;
+                    os.xr = desSpeed.x;
                 }
-                if (Mathf.Abs(om.yr) < Mathf.Abs(desSpeed.y))
+                if (Mathf.Abs(os.yr) < Mathf.Abs(desSpeed.y))
                 {
-                    om.yr = desSpeed.y;
+                    os.yr = desSpeed.y;
                 }
-                if (Mathf.Abs(om.zr) < Mathf.Abs(desSpeed.z))
+                if (Mathf.Abs(os.zr) < Mathf.Abs(desSpeed.z))
                 {
-                    om.zr = desSpeed.z;
+                    os.zr = desSpeed.z;
                 }
             }
         }
@@ -340,13 +339,13 @@ public class Omen : MoveSet
     public class AU_Omen : AI_AbilityUnderstanding
     {
         Omen omen;
-        Oscillate ol;
+        Oscillate os;
         Vector2 spindir = Vector2.zero;
         public AU_Omen(Omen _omen)
         {
             omen = _omen;
             button = "Y";
-            ol = omen.model.GetComponent<Oscillate>();
+            os = omen.model.GetComponent<Oscillate>();
         }
         /// <summary>
         /// Below spin 400 the AI charges with X, pulsing the button and the stick on a sine rhythm.
@@ -355,7 +354,7 @@ public class Omen : MoveSet
         /// </summary>
         protected override List<AI_ControlsDesire> _Output(Fighter me, Fighter target)
         {
-            float speed = ol.Magnitude();
+            float speed = os.Magnitude();
             Vector2 distance = target.transform.position - me.transform.position;
             List<AI_ControlsDesire> desires = new List<AI_ControlsDesire>();
             if(speed < 400 || me.GetCurrentAbilityButton().Equals("X"))
@@ -391,7 +390,7 @@ public class Omen : MoveSet
                 desires.Add(new AI_ControlsDesire("L_X", distance.x));
                 desires.Add(new AI_ControlsDesire("L_Y", distance.y));
             }
-            else if (distance.magnitude > (Omen.YRange(ol) - 1) && distance.magnitude < (Omen.YRange(ol) + 1) || me.GetCurrentAbilityButton().Equals("Y"))
+            else if (distance.magnitude > (Omen.YRange(os) - 1) && distance.magnitude < (Omen.YRange(os) + 1) || me.GetCurrentAbilityButton().Equals("Y"))
             {
                 desires.Add(new AI_ControlsDesire("Y", 1));
                 desires.Add(new AI_ControlsDesire("L_X", distance.x));

@@ -4,15 +4,15 @@ using UnityEngine;
 public class OmenLaser : MonoBehaviour
 {
     ParticleSystem ps;
-    List<CanHit> ch;
+    List<CanHit> alreadyHit;
     public Fighter parent;
     public ParticleSystem effect;
     void Awake()
     {
         ps = GetComponentInChildren<ParticleSystem>();
-        ch = new List<CanHit>();
+        alreadyHit = new List<CanHit>();
     }
-    bool b = false;
+    bool started = false;
     float threshold = 0.2f;
     float t = 0.35f;
     public float range = 20;
@@ -21,9 +21,9 @@ public class OmenLaser : MonoBehaviour
     {
         // Skips the first frame so the transform set after Create is in place before the first
         // cast.
-        if (!b)
+        if (!started)
         {
-            b = true;
+            started = true;
             return;
         }
         t -= Time.deltaTime;
@@ -61,11 +61,11 @@ public class OmenLaser : MonoBehaviour
                 continue;
             }
             // Each fighter is hit at most once per laser, though the cast runs every frame.
-            if(ch.Contains(f))
+            if(alreadyHit.Contains(f))
             {
                 continue;
             }
-            ch.Add(f);
+            alreadyHit.Add(f);
             Hit h = FTools.Create("Hitboxes/Omen Laser Explosion").GetComponent<Hit>();
             h.transform.position = rh.point;
             h.direction = v.normalized;

@@ -58,8 +58,8 @@ public class OmenShot : MonoBehaviour
                 scale = Mathf.Lerp(scale, 0f, Time.deltaTime);
             }
         }
-        var mm = ps.main;
-        mm.startColor = c;
+        var main = ps.main;
+        main.startColor = c;
         transform.localScale = base_scale * scale;
         col.enabled = zAbs < Z_THRESHOLD;
     }

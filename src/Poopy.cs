@@ -191,17 +191,17 @@ public class Poopy : MoveSet
         FTools.PlaySound("squeaker0", 0.4f);
         timeSinceThrow = 0;
         
-        GameObject throwPrefab = FTools.Create("Attacks/Squeaker");
-        throwPrefab.transform.position = transform.position;
-        throwPrefab.GetComponent<Hit>().parent = fighter;
+        GameObject toy = FTools.Create("Attacks/Squeaker");
+        toy.transform.position = transform.position;
+        toy.GetComponent<Hit>().parent = fighter;
         // With a neutral stick the toy goes straight up; the throw speed is 30 along the stick
         // plus 10 upward.
         if (stick.magnitude == 0)
             stick = new Vector2(0, 1);
         stick = stick.normalized;
-        throwPrefab.GetComponent<Rigidbody2D>().velocity = stick * 30 + new Vector2(0,10);
-        throwPrefab.GetComponent<Rigidbody2D>().angularVelocity = 500;
-        lastThrown = throwPrefab;
+        toy.GetComponent<Rigidbody2D>().velocity = stick * 30 + new Vector2(0,10);
+        toy.GetComponent<Rigidbody2D>().angularVelocity = 500;
+        lastThrown = toy;
 
         rig.velocity = Vector2.zero;
         float angle = 0;
@@ -290,24 +290,24 @@ public class Poopy : MoveSet
             }
             timeSinceThrow = 0;
 
-            GameObject throwPrefab = FTools.Create("Attacks/Squeaker");
-            throwPrefab.transform.position = transform.position;
-            throwPrefab.GetComponent<Hit>().parent = fighter;
-            throwPrefab.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-            throwPrefab.GetComponent<Rigidbody2D>().angularVelocity = 100;
-            lastThrown = throwPrefab;
+            GameObject toy = FTools.Create("Attacks/Squeaker");
+            toy.transform.position = transform.position;
+            toy.GetComponent<Hit>().parent = fighter;
+            toy.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+            toy.GetComponent<Rigidbody2D>().angularVelocity = 100;
+            lastThrown = toy;
         }
 
         for(int i = 0; i < numbites; i++)
         {
-            float speed2 = 18;
+            float biteSpeed = 18;
             FTools.PlaySound("bite0", 0.4f);
             Vector2 direction = new Vector2(1,0);
             // Bites go in the facing direction: +x when flipX is set, otherwise -x.
             if (sr.flipX == false)
                 direction = -direction;
             fighter.direction = direction;
-            Vector2 velocity = direction * speed2;
+            Vector2 velocity = direction * biteSpeed;
             rig.velocity = velocity;
 
             MakeBiteHitbox(velocity, 0.35f, 0.45f);

@@ -50,11 +50,11 @@ public class VolleyballSprite : MonoBehaviour
 
     public void OnHit()
     {
-        Hit par = transform.parent.GetComponent<Hit>();
-        Collider2D f = par.justHit;
-        if (f != null)
+        Hit hit = transform.parent.GetComponent<Hit>();
+        Collider2D struck = hit.justHit;
+        if (struck != null)
         {
-            Vector2 fdir = f.transform.position-par.transform.position;
+            Vector2 fdir = struck.transform.position-hit.transform.position;
             fdir = fdir.normalized;
             Vector2 rv = rig.velocity;
             // Reflects the velocity across the line to the struck collider: the component along

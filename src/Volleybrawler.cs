@@ -198,11 +198,11 @@ public class Volleybrawler : MoveSet
         p_aiming.transform.right = stick+new Vector2(0.05f,0.05f);
         p_aiming.Play();
         float st = 0;
-        Rigidbody2D rigg = null;
+        Rigidbody2D ballRig = null;
         anim.SetAnimation("aerial", false);
         if (!hasBall && ball != null && ball.gameObject.activeSelf)
         {
-            rigg = ball.GetComponent<Rigidbody2D>();
+            ballRig = ball.GetComponent<Rigidbody2D>();
         }
         pulling = true;
         float current_scale = 1f;
@@ -233,8 +233,8 @@ public class Volleybrawler : MoveSet
             rig.velocity = Vector2.MoveTowards(rig.velocity, Vector2.zero,Time.deltaTime*8f);
             // While X is held, a ball within 20 units is drawn toward her, faster the farther it
             // is.
-            if (rigg!=null && Vector2.Distance(rigg.position, transform.position) < 20f){
-                rigg.velocity = Vector2.MoveTowards(rigg.velocity, ((Vector2)transform.position - rigg.position)*30, Time.deltaTime * 200f);
+            if (ballRig!=null && Vector2.Distance(ballRig.position, transform.position) < 20f){
+                ballRig.velocity = Vector2.MoveTowards(ballRig.velocity, ((Vector2)transform.position - ballRig.position)*30, Time.deltaTime * 200f);
             }
             st-= Time.deltaTime;
             if (st <= 0)
@@ -268,16 +268,16 @@ public class Volleybrawler : MoveSet
         rig.velocity = Vector2.zero;
         ball.transform.position = transform.position;
         FTools.Create("Effects/SmallHit").transform.position = ball.transform.position;
-        float sc = ball.transform.localScale.magnitude;
-        sc += charge * 5f;
+        float size = ball.transform.localScale.magnitude;
+        size += charge * 5f;
         // Each spike grows the ball by up to 5 in scale length, which in turn makes the next
         // charge longer.
-        ball.transform.localScale = ball.transform.localScale.normalized * sc;
+        ball.transform.localScale = ball.transform.localScale.normalized * size;
         FFF.ScreenFreeze(0.04f + charge * 0.55f);
-        GameObject gg = FTools.Create("Effects/GreatImpact");
-        gg.transform.position = transform.position;
-        gg.transform.up = stick;
-        gg.transform.localScale *= charge;
+        GameObject impact = FTools.Create("Effects/GreatImpact");
+        impact.transform.position = transform.position;
+        impact.transform.up = stick;
+        impact.transform.localScale *= charge;
         FTools.PlaySound("blast2", 0.4f);
         MainCameraPivot.shake = 0.1f;
         // Launch speed goes from 35 at no charge to 85 at full charge.
