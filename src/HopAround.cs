@@ -24,14 +24,14 @@ public class HopAround : MonoBehaviour
         speed *= UnityEngine.Random.Range(0.9f, 1.1f);
     }
 
-    float mm;
+    float screenScale;
 
     private void LateUpdate()
     {
-        // Scales the offset to screen width; for example, at 1920 px wide, mm is 19.2, so the
-        // height peaks at 0.6 * 19.2 = 11.52.
-        mm = Screen.width / 100f;
-        transform.localPosition = home + new Vector3(Mathf.Sin(t) * xMag * mm, Mathf.Abs(Mathf.Cos(t)) * yMag * mm, 0f);
+        // Scales the offset to screen width; for example, at 1920 px wide, screenScale is 19.2, so
+        // the height peaks at 0.6 * 19.2 = 11.52.
+        screenScale = Screen.width / 100f;
+        transform.localPosition = home + new Vector3(Mathf.Sin(t) * xMag * screenScale, Mathf.Abs(Mathf.Cos(t)) * yMag * screenScale, 0f);
         t += Time.deltaTime * speed;
     }
 

@@ -60,45 +60,45 @@ public class JailLogo : MonoBehaviour
 
         foreach(ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
         {
-            var mm = p.main;
+            var main = p.main;
             // Freezing the particles makes the logo moment seem to stop.
-            mm.simulationSpeed = 0f;
+            main.simulationSpeed = 0f;
         }
 
-        float tm = 0.07f;
-        yield return new WaitForSeconds(tm);
-        t -= tm;
+        float pause = 0.07f;
+        yield return new WaitForSeconds(pause);
+        t -= pause;
 
-        float tt = 0.02f;
-        Vector3 v = UnityEngine.Random.insideUnitCircle.normalized * 0.8f;
+        float joltTimer = 0.02f;
+        Vector3 offset = UnityEngine.Random.insideUnitCircle.normalized * 0.8f;
 
-        float j = 0f;
-        Vector3 cv = cam.transform.position;
-        float jt = 0.12f;
+        float elapsed = 0f;
+        Vector3 camStart = cam.transform.position;
+        float joltWait = 0.12f;
         while (true)
         {
-            j += Time.deltaTime;
+            elapsed += Time.deltaTime;
             yield return null;
-            // Each jolt waits less than the last, because jt falls by elapsed time, so the jolts
-            // speed up.
-            jt -= Time.deltaTime * 1f;
-            tt -= Time.deltaTime;
-            if(tt <= 0f)
+            // Each jolt waits less than the last, because joltWait falls by elapsed time, so the
+            // jolts speed up.
+            joltWait -= Time.deltaTime * 1f;
+            joltTimer -= Time.deltaTime;
+            if(joltTimer <= 0f)
             {
-                v += (Vector3)UnityEngine.Random.insideUnitCircle.normalized * 0.4f;
-                v = v.normalized * 0.6f;
-                // The offset grows with elapsed time j, so the shake gets stronger toward the end.
-                v *= 0.5f + j * 5f;
+                offset += (Vector3)UnityEngine.Random.insideUnitCircle.normalized * 0.4f;
+                offset = offset.normalized * 0.6f;
+                // The offset grows with the elapsed time, so the shake gets stronger toward the end.
+                offset *= 0.5f + elapsed * 5f;
 
-                tt += jt;
+                joltTimer += joltWait;
                 foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
                 {
-                    var mm = p.main;
-                    mm.simulationSpeed = UnityEngine.Random.Range(0f, 0.1f);
+                    var main = p.main;
+                    main.simulationSpeed = UnityEngine.Random.Range(0f, 0.1f);
                 }
                 // Offsets from the camera position saved before the shake, but the rotation adds
                 // up across jolts.
-                cam.transform.position = cv + 1f * v * j / 0.06f;
+                cam.transform.position = camStart + 1f * offset * elapsed / 0.06f;
                 cam.transform.Rotate(UnityEngine.Random.insideUnitSphere);
             }
 

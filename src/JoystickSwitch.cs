@@ -58,8 +58,8 @@ public class JoystickSwitch : MonoBehaviour {
             base_joystick_button.enabled = true;
         }
         int touching_count = 0;
-        foreach (Hand zorp in Hand.allHands){
-            Vector2 fingertip = zorp.Finger().transform.position;
+        foreach (Hand hand in Hand.allHands){
+            Vector2 fingertip = hand.Finger().transform.position;
 
 
             // While the fan is open, the larger col area keeps it open; when it is closed, only
@@ -68,7 +68,7 @@ public class JoystickSwitch : MonoBehaviour {
             {
                 if (col.OverlapPoint(fingertip))
                 {
-                    zorp.no_rotate = true;
+                    hand.no_rotate = true;
                     touching_count++;
                 }
             }
@@ -76,7 +76,7 @@ public class JoystickSwitch : MonoBehaviour {
             {
                 if (base_joystick_button.GetComponent<Collider2D>().OverlapPoint(fingertip))
                 {
-                    zorp.no_rotate = true;
+                    hand.no_rotate = true;
                     touching_count++;
                 }
             }
@@ -97,13 +97,13 @@ public class JoystickSwitch : MonoBehaviour {
                 hop.MoveHome(Vector3.Lerp(hop.Home(), goto_here, Time.deltaTime * 4f));
                 float targ_alpha = 0.5f;
                 Collider2D joypart = joy.GetComponent<Collider2D>();
-                foreach (Hand zorp in Hand.allHands)
+                foreach (Hand hand in Hand.allHands)
                 {
-                    Vector2 fingertip = zorp.Finger().transform.position;
+                    Vector2 fingertip = hand.Finger().transform.position;
                     if (joypart.OverlapPoint(fingertip))
                     {
                         targ_alpha = 1f;
-                        if (zorp.Click())
+                        if (hand.Click())
                         {
                             JoystickManager.DemandJoystickTypeSwitch(player, possible_joysticks[i]);
                             Refresh();

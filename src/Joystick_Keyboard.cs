@@ -150,41 +150,41 @@ public class Joystick_Keyboard : Joystick {
     /// Only L_X and L_Y are mapped; any other axis leaves both keys empty and gives 0.
     /// </summary>
     protected override float _Axis(string axis) {
-        string pos = string.Empty;
-        string neg = string.Empty;
+        string minusKey = string.Empty;
+        string plusKey = string.Empty;
         switch (axis)
         {
-            // Left is the positive key, so holding Left yields -1 below and Right yields 1.
+            // Holding Left (or Down) yields -1 below and Right (or Up) yields 1.
             case ("L_X"):
-                pos = MapKey("Left");
-                neg = MapKey("Right");
+                minusKey = MapKey("Left");
+                plusKey = MapKey("Right");
                 break;
             case ("L_Y"):
-                pos = MapKey("Down");
-                neg = MapKey("Up");
+                minusKey = MapKey("Down");
+                plusKey = MapKey("Up");
                 break;
         }
-        bool p, n;
-        if (pos.Contains("kp"))
+        bool minus, plus;
+        if (minusKey.Contains("kp"))
         {
-            p = Input.GetKey(MapKeypad(pos));
+            minus = Input.GetKey(MapKeypad(minusKey));
         }
         else
         {
-            p = pos.Length > 0 && Input.GetKey(pos);
+            minus = minusKey.Length > 0 && Input.GetKey(minusKey);
         }
-        if (neg.Contains("kp"))
+        if (plusKey.Contains("kp"))
         {
-            n = Input.GetKey(MapKeypad(neg));
+            plus = Input.GetKey(MapKeypad(plusKey));
         }
         else
         {
-            n = neg.Length > 0 && Input.GetKey(neg);
+            plus = plusKey.Length > 0 && Input.GetKey(plusKey);
         }
         // Both keys held, or neither, cancel out to 0.
-        if (p == n) return 0;
-        if (p) return -1;
-        if (n) return 1;
+        if (minus == plus) return 0;
+        if (minus) return -1;
+        if (plus) return 1;
         return 0;
     }
 }

@@ -22,11 +22,11 @@ public class MatchTimer : MonoBehaviour
             var time = Mathf.FloorToInt(FFF.match_timer);
             var mins = time / 60;
             var secs = time - mins * 60;
-            // Fractional seconds become hundredths; 75.37 gives time 75, mins 1, secs 15, micsecs
-            // 37, shown as 01:15:37.
-            var micsecs = Mathf.FloorToInt((FFF.match_timer - time) * 100);
+            // Fractional seconds become hundredths; 75.37 gives time 75, mins 1, secs 15,
+            // hundredths 37, shown as 01:15:37.
+            var hundredths = Mathf.FloorToInt((FFF.match_timer - time) * 100);
             text.text = System.String.Empty + mins.ToString("00") + ":" + secs.ToString("00") + ":" +
-                        micsecs.ToString("00");
+                        hundredths.ToString("00");
         }
         else
         {

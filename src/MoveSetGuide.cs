@@ -103,14 +103,14 @@ public class MoveSetGuide : MonoBehaviour {
 						continue;
 					}
 					moves [index].SetActive (true);
-					string s0 = lines [i];
-					string[]  splitText = s0.Split ('/');
+					string line = lines [i];
+					string[]  splitText = line.Split ('/');
 					string[] controls = splitText [0].Split (',');
-					string text2 = splitText [1];
+					string description = splitText [1];
 					for (int j = 2; j < splitText.Length; j++) {
-						text2  += "/" + splitText [j];
+						description  += "/" + splitText [j];
 					}
-					moves [index].transform.Find ("Text").GetComponent<Text> ().text = text2;
+					moves [index].transform.Find ("Text").GetComponent<Text> ().text = description;
 					for (int k = 0; k < 5; k++) {
 						Transform b = moves [index].transform.Find ("Button " + k);
 						if (b == null) {
